@@ -1,0 +1,24 @@
+using System.Windows.Media;
+using System.Collections.ObjectModel;
+
+namespace RetroUIStart.Models
+{
+    /// <summary>
+    /// Empty placeholder node with no icon and no children.
+    /// </summary>
+    public class RootNode : NavTreeItem
+    {
+        public override ImageSource GetMyIcon()
+        {
+            // Always returns null, so MyIcon calls this again on every read.
+            ImageSource image = null;
+            MIcon = null;
+            return image;
+        }
+
+        public override ObservableCollection<INavTreeItem> GetMyChildren()
+        {
+            return new ObservableCollection<INavTreeItem>();
+        }
+    }
+}
