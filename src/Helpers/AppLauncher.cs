@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows;
-using System.Runtime.Remoting.Contexts;
 
 namespace RetroUIStart.Helpers
 {
@@ -129,6 +128,7 @@ namespace RetroUIStart.Helpers
                             {
                                 StartInfo =
                                 {
+                                    UseShellExecute = true,
                                     FileName = action,
                                     WorkingDirectory = mySSC.WorkingDirectory
                                 }
@@ -159,6 +159,7 @@ namespace RetroUIStart.Helpers
                                     {
                                         StartInfo =
                                         {
+                                            UseShellExecute = true,
                                             FileName = executablePath,
                                             WorkingDirectory = mySSC.WorkingDirectory
                                         }
@@ -199,6 +200,7 @@ namespace RetroUIStart.Helpers
                                                 {
                                                     StartInfo =
                                                     {
+                                                        UseShellExecute = true,
                                                         FileName = executablePath,
                                                         WorkingDirectory = mySSC.WorkingDirectory
                                                     }
@@ -231,6 +233,7 @@ namespace RetroUIStart.Helpers
                                                 {
                                                     StartInfo =
                                                     {
+                                                        UseShellExecute = true,
                                                         FileName = executablePath,
                                                         WorkingDirectory = mySSC.WorkingDirectory
                                                     }
@@ -268,6 +271,7 @@ namespace RetroUIStart.Helpers
                                                 {
                                                     StartInfo =
                                                     {
+                                                        UseShellExecute = true,
                                                         FileName = executablePath,
                                                         WorkingDirectory = mySSC.WorkingDirectory
                                                     }
@@ -300,6 +304,7 @@ namespace RetroUIStart.Helpers
                                                 {
                                                     StartInfo =
                                                     {
+                                                        UseShellExecute = true,
                                                         FileName=executablePath,
                                                         WorkingDirectory = Environment.ExpandEnvironmentVariables(@"%windir%\sysnative")
                                                     }
@@ -356,20 +361,20 @@ namespace RetroUIStart.Helpers
                                     {
                                         // Browsers are matched by file name only, so a folder
                                         // named like a browser does not count.
-                                        Process anewproc = new Process { StartInfo = { FileName = action } };
+                                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                         anewproc.Start();
                                         mw.myretrolytics.C1005++;
                                     }
                                     else
                                     {
-                                        Process anewproc = new Process { StartInfo = { FileName = action } };
+                                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                         anewproc.Start();
                                         mw.myretrolytics.C1006++;
                                     }
                                 }
                                 else
                                 {
-                                    Process anewproc = new Process { StartInfo = { FileName = action } };
+                                    Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                     anewproc.Start();
                                 }
                             }
@@ -384,7 +389,7 @@ namespace RetroUIStart.Helpers
                 {
                     try
                     {
-                        Process anewproc = new Process { StartInfo = { FileName = action } };
+                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                         anewproc.Start();
                     }
                     catch (Win32Exception ex)
@@ -404,7 +409,7 @@ namespace RetroUIStart.Helpers
                 {
                     try
                     {
-                        Process anewproc = new Process { StartInfo = { FileName = filename } };
+                        Process anewproc = new Process { StartInfo = { FileName = filename, UseShellExecute = true } };
                         anewproc.Start();
                         MainWindow mw = (MainWindow)Application.Current.MainWindow;
                         if (mw != null)

@@ -83,7 +83,7 @@ public class RootViewModel : ViewModelBase
                         // The looked-up path, icon and colour are written back to the stored pin,
                         // so the next Save keeps them and later loads take the cached branch.
                         pb.IconPath = MetroAppHelper.GetMetroAppPicturePath(appName);
-                        pb.Icon = IconHelper.GetIcon(iconPath, desiredSize: desiredWidth);
+                        pb.Icon = IconHelper.GetIcon(iconPath, iconsize: desiredWidth);
                         pb.IconBG = MetroAppHelper.GetMetroAppColor(appName);
                         TabletViewApps.Buttons.Add(new PinnedButtonViewModel(pb, Mydata)
                         {
@@ -104,7 +104,7 @@ public class RootViewModel : ViewModelBase
                         TabletViewApps.Buttons.Add(new PinnedButtonViewModel(pb, Mydata)
                         {
                             Name = pb.Title,
-                            ISource = IconHelper.GetIcon(pb.Action, desiredSize: 256),
+                            ISource = IconHelper.GetIcon(pb.Action, iconsize: 256),
                             Action = pb.Action,
                             ButtonVisibility = Visibility.Hidden,
                         });
@@ -114,7 +114,7 @@ public class RootViewModel : ViewModelBase
                         TabletViewApps.Buttons.Add(new PinnedButtonViewModel(pb, Mydata)
                         {
                             Name = pb.Title,
-                            ISource = IconHelper.GetIcon(pb.Action, desiredSize: 256),
+                            ISource = IconHelper.GetIcon(pb.Action, iconsize: 256),
                             Action = pb.Action
                         });
                     }
@@ -303,14 +303,14 @@ public class RootViewModel : ViewModelBase
             PinnedApps.Buttons.Insert(0, new PinnedButtonViewModel(button, Mydata)
             {
                 Name = button.Title,
-                ISource = IconHelper.GetIcon(button.Action, desiredSize: 32),
+                ISource = IconHelper.GetIcon(button.Action, iconsize: 32),
                 Action = button.Action
             });
 
             TabletViewApps.Buttons.Insert(0, new PinnedButtonViewModel(button, Mydata)
             {
                 Name = button.Title,
-                ISource = IconHelper.GetIcon(button.Action, desiredSize: 256),
+                ISource = IconHelper.GetIcon(button.Action, iconsize: 256),
                 Action = button.Action
             });
         }
@@ -336,7 +336,7 @@ public class RootViewModel : ViewModelBase
         TabletViewApps.Buttons.Insert(TabletViewApps.Buttons.Count, new PinnedButtonViewModel(pb, Mydata)
         {
             Name = pb.Title,
-            ISource = IconHelper.GetIcon(pb.Action, desiredSize: 256),
+            ISource = IconHelper.GetIcon(pb.Action, iconsize: 256),
             Action = pb.Action,
             ModeVisibility = Visibility.Visible,
             ButtonVisibility = Visibility.Visible
@@ -948,7 +948,7 @@ public class RootViewModel : ViewModelBase
                         const int desiredWidth = 32;
                         var iconPath = MetroAppHelper.GetMetroAppPicturePath(appName);
                         pb.IconPath = MetroAppHelper.GetMetroAppPicturePath(appName);
-                        pb.Icon = IconHelper.GetIcon(iconPath, desiredSize: desiredWidth);
+                        pb.Icon = IconHelper.GetIcon(iconPath, iconsize: desiredWidth);
                         pb.IconBG = MetroAppHelper.GetMetroAppColor(appName);
 
                         PinnedApps.Buttons.Add(new(pb, Mydata)
@@ -967,7 +967,7 @@ public class RootViewModel : ViewModelBase
                     PinnedApps.Buttons.Add(new(pb, Mydata)
                     {
                         Name = pb.Title,
-                        ISource = IconHelper.GetIcon(pb.Action, desiredSize: 32),
+                        ISource = IconHelper.GetIcon(pb.Action, iconsize: 32),
                         Action = pb.Action
                     });
                 }

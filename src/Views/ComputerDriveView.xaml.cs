@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using RetroUIStart.Helpers;
-using RetroUIStart.ModalDialog;
 using RetroUIStart.Models;
 using RetroUIStart.ViewModels;
 using Thinix.Web;

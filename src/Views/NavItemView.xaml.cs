@@ -307,7 +307,7 @@ namespace RetroUIStart.Views
         /// </summary>
         public bool AmIPinned(string fullpath)
         {
-            PinnedButton pb = App.rvm.FindPinnedButtonByAction(fullpath);
+            PinnedButton pb = App.rvm.Mydata.FindPinnedButtonByAction(fullpath);
             if (pb == null) return false;
             return true;
         }

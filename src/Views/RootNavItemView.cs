@@ -9,6 +9,7 @@ using System.Web;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
+using FileAttributes = System.IO.FileAttributes;
 using Windows.ApplicationModel;
 using Windows.Management.Deployment;
 using Windows.Storage;

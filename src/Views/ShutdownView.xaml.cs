@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using RetroUIStart.Helpers;
-using RetroUIStart.ModalDialog;
 using Thinix.Localization;
 
 namespace RetroUIStart.Views
