@@ -309,7 +309,7 @@ namespace RetroUIStart.Helpers {
     public static void PrunePinnedMetroApps() {
       UpdateAppsFound();
 
-      foreach (PinnedButton pin in App.rvm.Mydata.PinButtons) {
+      foreach (PinnedButton pin in App.rvm.Mydata.PinButtons.ToList()) {
         if (pin.Action.StartsWith("metroID:")) {
           // Skips the 8 characters of "metroID:", so "metroID:Pkg_x!App" gives "Pkg_x!App". The
           // rest is compared as an app user model ID.

@@ -435,13 +435,13 @@ public class RootViewModel : ViewModelBase
 
     public void SetEditMode()
     {
-        // Leaving edit mode saves first and only then removes the blank button, so the transient
-        // "AddBlank" entry is present in the data at the moment of saving.
+        // Leaving edit mode removes the blank button before saving, so the transient "AddBlank"
+        // entry is not saved.
         if (EditMode)
         {
             EditMode = false;
-            Save();
             RemoveBlankButton();
+            Save();
         }
         else
         {

@@ -1,0 +1,12 @@
+namespace SettingsLoader
+{
+    /// <summary>
+    /// What happened to the settings file.
+    /// </summary>
+    public enum SettingsEventType
+    {
+        SettingsChanged,
+        SettingsDeleted,
+        SettingsRenamed
+    }
+}
