@@ -1,0 +1,18 @@
+using System;
+
+namespace RetroUIStart.Helpers
+{
+    /// <summary>
+    /// String helpers for the modern-app lookups; kept free of WPF and Windows types.
+    /// </summary>
+    public static class MetroHelper
+    {
+        /// <summary>
+        /// True when s contains value, ignoring case ("to lower contains").
+        /// </summary>
+        public static bool tlc(this string s, string value)
+        {
+            return s.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+    }
+}
