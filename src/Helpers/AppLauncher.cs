@@ -437,7 +437,7 @@ namespace RetroUIStart.Helpers
                 {
                     case "Computer":
                         // The shell namespace path opens the Computer view in Explorer.
-                        Process anewproc = new Process { StartInfo = { FileName = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}" } };
+                        Process anewproc = new Process { StartInfo = { FileName = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", UseShellExecute = true } };
                         anewproc.Start();
                         break;
                     case "AddBlank":
