@@ -97,7 +97,7 @@ namespace RetroUIStart.Helpers
                 }
                 catch (COMException e)
                 {
-                    // Uh-oh something bad happened
+                    if (App.Settings.IsLogging) App.LogIt.WriteEntry("Launch Failed: " + action + " " + e.Message, DateTime.Now.ToString("hh:mm:ss.ff tt"));
                 }
             }
             #endregion
@@ -124,7 +124,7 @@ namespace RetroUIStart.Helpers
                             // Starting the .lnk itself lets the shell apply the shortcut's
                             // arguments and settings; the working directory is set from the
                             // shortcut as well.
-                            Process anewproc = new Process
+                            using Process anewproc = new Process
                             {
                                 StartInfo =
                                 {
@@ -149,13 +149,16 @@ namespace RetroUIStart.Helpers
                         {
                             // quit unless it's System Access Denied Exception, meaning User is not an Administrator
                             // might be a x86 on a x64 bit Processor
+                            // ERROR_CANCELLED: the user declined the elevation prompt, so nothing is started again.
+                            if (ex.NativeErrorCode == 1223)
+                                return;
                             if (File.Exists(executablePath)) // file exists but quite running it, due to pemissions, so skips the rest of it
                             {
                                 // Second attempt: run the resolved target directly when starting
                                 // the shortcut failed but the target exists.
                                 try
                                 {
-                                    Process anewproc = new Process
+                                    using Process anewproc = new Process
                                     {
                                         StartInfo =
                                         {
@@ -176,6 +179,7 @@ namespace RetroUIStart.Helpers
                                 }
                                 catch (Win32Exception e1)
                                 {
+                                    if (App.Settings.IsLogging) App.LogIt.WriteEntry("Launch Failed: " + executablePath + " " + e1.Message, DateTime.Now.ToString("hh:mm:ss.ff tt"));
                                 }
                                 finally
                                 { }
@@ -196,7 +200,7 @@ namespace RetroUIStart.Helpers
                                         {
                                             try
                                             {
-                                                Process anewproc = new Process
+                                                using Process anewproc = new Process
                                                 {
                                                     StartInfo =
                                                     {
@@ -229,7 +233,7 @@ namespace RetroUIStart.Helpers
                                         {
                                             try
                                             {
-                                                Process anewproc = new Process
+                                                using Process anewproc = new Process
                                                 {
                                                     StartInfo =
                                                     {
@@ -267,7 +271,7 @@ namespace RetroUIStart.Helpers
                                         {
                                             try
                                             {
-                                                Process anewproc = new Process
+                                                using Process anewproc = new Process
                                                 {
                                                     StartInfo =
                                                     {
@@ -293,14 +297,15 @@ namespace RetroUIStart.Helpers
                                     }
                                     else
                                     {
-                                        // The path is tried unchanged here, with sysnative as
-                                        // working directory, which lets a 32-bit process reach the
-                                        // 64-bit system folder.
+                                        // Example: "C:\Windows\System32\x.exe" becomes
+                                        // "C:\Windows\sysnative\x.exe", which lets a 32-bit process
+                                        // reach the 64-bit system folder; the match ignores case.
+                                        executablePath = Regex.Replace(executablePath, @"\\system32\\", @"\sysnative\", RegexOptions.IgnoreCase);
                                         if (File.Exists(executablePath)) // file exists but quite running it, due to pemissions, so skips the rest of it
                                         {
                                             try
                                             {
-                                                Process anewproc = new Process
+                                                using Process anewproc = new Process
                                                 {
                                                     StartInfo =
                                                     {
@@ -334,8 +339,7 @@ namespace RetroUIStart.Helpers
                         // Should be a .lnk or a .exe, .com, .application, possiblity is .bat or .cmd
                         try
                         {
-                            // When MainWindow is null, nothing in this branch runs, so the file is
-                            // not started at all.
+                            // When MainWindow is null, the file is started without counting.
                             MainWindow mw = (MainWindow)Application.Current.MainWindow;
                             if (mw != null)
                             {
@@ -361,27 +365,33 @@ namespace RetroUIStart.Helpers
                                     {
                                         // Browsers are matched by file name only, so a folder
                                         // named like a browser does not count.
-                                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
+                                        using Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                         anewproc.Start();
                                         mw.myretrolytics.C1005++;
                                     }
                                     else
                                     {
-                                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
+                                        using Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                         anewproc.Start();
                                         mw.myretrolytics.C1006++;
                                     }
                                 }
                                 else
                                 {
-                                    Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
+                                    using Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                                     anewproc.Start();
                                 }
+                            }
+                            else
+                            {
+                                using Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
+                                anewproc.Start();
                             }
                         }
                         catch (Win32Exception ex)
                         {
                             // quit unless it's System Access Denied Exception, meaning User is not an Administrator
+                            if (App.Settings.IsLogging) App.LogIt.WriteEntry("Launch Failed: " + action + " " + ex.Message, DateTime.Now.ToString("hh:mm:ss.ff tt"));
                         }
                     }
                 }
@@ -389,7 +399,7 @@ namespace RetroUIStart.Helpers
                 {
                     try
                     {
-                        Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
+                        using Process anewproc = new Process { StartInfo = { FileName = action, UseShellExecute = true } };
                         anewproc.Start();
                     }
                     catch (Win32Exception ex)
@@ -409,7 +419,7 @@ namespace RetroUIStart.Helpers
                 {
                     try
                     {
-                        Process anewproc = new Process { StartInfo = { FileName = filename, UseShellExecute = true } };
+                        using Process anewproc = new Process { StartInfo = { FileName = filename, UseShellExecute = true } };
                         anewproc.Start();
                         MainWindow mw = (MainWindow)Application.Current.MainWindow;
                         if (mw != null)
@@ -437,8 +447,8 @@ namespace RetroUIStart.Helpers
                 {
                     case "Computer":
                         // The shell namespace path opens the Computer view in Explorer.
-                        Process anewproc = new Process { StartInfo = { FileName = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", UseShellExecute = true } };
-                        anewproc.Start();
+                        using (Process anewproc = new Process { StartInfo = { FileName = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", UseShellExecute = true } })
+                            anewproc.Start();
                         break;
                     case "AddBlank":
                         // Adds a blank button through the shared view model rather than launching

@@ -18,6 +18,9 @@ namespace RetroUIStart.Helpers
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
 
+        // The redirection state saved by DisableFSRedirection for RevertFSRedirection.
+        [ThreadStatic] private static IntPtr savedRedirection;
+
         public static string TrimExtension(string myfilename)
         {
             return Path.GetFileNameWithoutExtension(myfilename);
@@ -36,22 +39,19 @@ namespace RetroUIStart.Helpers
         {
             if (Application.Current.MainWindow != null)
             {
-            // The pointer receives the saved redirection state; the window handle value written
-            // into it first is overwritten by the call.
-            IntPtr ptr = (new WindowInteropHelper(Application.Current.MainWindow).Handle);
-            Wow64DisableWow64FsRedirection(ref ptr);
+            // The field receives the saved redirection state that RevertFSRedirection restores.
+            Wow64DisableWow64FsRedirection(ref savedRedirection);
         }
         }
 
         /// <summary>
-        /// Restores redirection from the value passed in.
+        /// Restores redirection from the state that DisableFSRedirection saved.
         /// </summary>
         public static void RevertFSRedirection()
         {
             if (Application.Current.MainWindow != null)
             {
-            IntPtr ptr = (new WindowInteropHelper(Application.Current.MainWindow).Handle);
-            Wow64RevertWow64FsRedirection(ptr);
+            Wow64RevertWow64FsRedirection(savedRedirection);
         }
 
     }

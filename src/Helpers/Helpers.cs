@@ -229,7 +229,8 @@ namespace RetroUIStart.Helpers {
                         return null;
                     }
                   }
-                  var imgsrcstring = System.Drawing.Icon.ExtractAssociatedIcon(filename).ToImageSource();
+                  using var associatedIcon = System.Drawing.Icon.ExtractAssociatedIcon(filename);
+                  var imgsrcstring = associatedIcon.ToImageSource();
                   return imgsrcstring;
                 }
               }
@@ -237,8 +238,9 @@ namespace RetroUIStart.Helpers {
               return null;
             }
             catch (ArgumentException) {
-              var imgsrcstring = System.Drawing.Icon.ExtractAssociatedIcon(filename).ToImageSource();
-              return imgsrcstring;
+              // The path is not one that the file checks or the associated icon accept, so there is
+              // no icon.
+              return null;
             }
           }
         }
@@ -308,6 +310,9 @@ namespace RetroUIStart.Helpers {
     /// </summary>
     public static void PrunePinnedMetroApps() {
       UpdateAppsFound();
+      // No registered apps were ever read, so no pin can be judged.
+      if (AppsFound == null)
+        return;
 
       foreach (PinnedButton pin in App.rvm.Mydata.PinButtons.ToList()) {
         if (pin.Action.StartsWith("metroID:")) {
@@ -338,7 +343,8 @@ namespace RetroUIStart.Helpers {
         {
           // .Result blocks the calling thread until the Windows Runtime file operation completes.
           var packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
-          var ns = XElement.Load(packageInstallFile.OpenStreamForReadAsync().Result);
+          using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
+          var ns = XElement.Load(manifestStream);
           var xmlNamespace = ns.GetDefaultNamespace();
           var properties = ns.Element(xmlNamespace + "Properties");
 
@@ -392,6 +398,7 @@ namespace RetroUIStart.Helpers {
                 logo = logo.Replace(package.InstalledLocation.Path, "");
                 var logoStringArr = logo.Split(new[] { '\\' });
                 var folder = package.InstalledLocation;
+                var inEnUs = false;
                 try {
                   // After the install path is removed, element 0 is empty and the last element is
                   // the file name. Only the folders between them are walked.
@@ -400,8 +407,12 @@ namespace RetroUIStart.Helpers {
                       folder = folder.GetFolderAsync(logoStringArr[z]).AsTask().Result;
                     }
                     catch {
-                      // A missing folder restarts the walk inside "en-us". z is reset to 0, so the
-                      // loop's increment resumes at element 1.
+                      // A missing folder restarts the walk inside "en-us" once. z is reset to 0, so
+                      // the loop's increment resumes at element 1; a folder missing there too ends
+                      // the walk in the outer catch.
+                      if (inEnUs)
+                        throw;
+                      inEnUs = true;
                       folder = package.InstalledLocation.GetFolderAsync("en-us").AsTask().Result;
                       z = 0;
                     }
@@ -450,9 +461,13 @@ namespace RetroUIStart.Helpers {
       StorageFile packageInstallFile = null;
       var bkgrnd = "";
       var package = mpm.FindPackagesForUser("", metroAppId.Split(new[] { '!' }).First()).FirstOrDefault();
+      // Without the package there is no manifest to read, so the fallback colour is used.
+      if (package == null)
+        return new SolidColorBrush(Colors.Black);
       if (package != null)
         packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
-      var ns = XElement.Load(packageInstallFile.OpenStreamForReadAsync().Result);
+      using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
+      var ns = XElement.Load(manifestStream);
       var xmlNamespace = ns.GetDefaultNamespace();
 
       if (package != null) {
@@ -531,7 +546,8 @@ namespace RetroUIStart.Helpers {
       var package = mpm.FindPackagesForUser("", metroAppId.Split(new[] { '!' }).First()).FirstOrDefault();
       if (package != null) {
         var packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
-        var ns = XElement.Load(packageInstallFile.OpenStreamForReadAsync().Result);
+        using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
+        var ns = XElement.Load(manifestStream);
         var xmlNamespace = ns.GetDefaultNamespace();
         var properties = ns.Element(xmlNamespace + "Properties");
 

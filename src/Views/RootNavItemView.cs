@@ -112,12 +112,12 @@ namespace RetroUIStart.Views
 
 				if (App.Settings.IsShowMetroApps)
 				{
-					var software = Registry.CurrentUser.OpenSubKey("Software");
-					var classes = software?.OpenSubKey("Classes");
-					var activatableClasses = classes?.OpenSubKey("ActivatableClasses");
+					using var software = Registry.CurrentUser.OpenSubKey("Software");
+					using var classes = software?.OpenSubKey("Classes");
+					using var activatableClasses = classes?.OpenSubKey("ActivatableClasses");
 					if (activatableClasses != null)
 					{
-						var package = activatableClasses.OpenSubKey("Package");
+						using var package = activatableClasses.OpenSubKey("Package");
 						// Maps each AppUserModelId to its package key name; the first package seen
 						// for an id wins.
 						var unsprt = new Dictionary<string, string>();
@@ -128,10 +128,10 @@ namespace RetroUIStart.Views
 							{
 								if (!MetroHelper.tlc(appxName, "defaultbrowser_nopublisherid"))
 								{
-									RegistryKey mainkey = package.OpenSubKey(appxName);
+									using RegistryKey mainkey = package.OpenSubKey(appxName);
 									if (mainkey != null)
 									{
-										RegistryKey serverkey = mainkey.OpenSubKey("Server");
+										using RegistryKey serverkey = mainkey.OpenSubKey("Server");
 										if (serverkey != null)
 											foreach (var keyent in serverkey.GetSubKeyNames())
 											{
@@ -144,6 +144,7 @@ namespace RetroUIStart.Views
 														unsprt.Add(fullaumid, appxName);
 													}
 												}
+												curkey?.Close();
 											}
 									}
 								}
@@ -160,8 +161,13 @@ namespace RetroUIStart.Views
 							// The id reads "family!appId"; the part before '!' picks the package,
 							// and an empty user means the current user.
 							Package app = pm.FindPackagesForUser("", fullaumid.Split('!')[0]).FirstOrDefault();
+							// The registry can still list an app whose package is gone; it is skipped.
+							if (app == null)
+							{
+								continue;
+							}
 							var fileset = app.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
-							var manifest = fileset.OpenStreamForReadAsync().Result;
+							using var manifest = fileset.OpenStreamForReadAsync().Result;
 							var localxmlroot = XElement.Load(manifest);
 
 							XNamespace localxmlns = localxmlroot.GetDefaultNamespace();
@@ -210,6 +216,7 @@ namespace RetroUIStart.Views
 								iconPath = iconPath.Replace(app.InstalledLocation.Path, "");
 								string[] filenames = iconPath.Split('\\');
 								StorageFolder folderScale = app.InstalledLocation;
+								bool inEnUs = false;
 								try
 								{
 									for (int cfolder = 1; cfolder < filenames.Length - 1; cfolder++)
@@ -220,8 +227,14 @@ namespace RetroUIStart.Views
 										}
 										catch
 										{
-											// Switches to en-us and restarts the walk at the first
-											// folder part.
+											// Switches to en-us once and restarts the walk at the
+											// first folder part; a part missing there too ends the
+											// walk in the outer catch.
+											if (inEnUs)
+											{
+												throw;
+											}
+											inEnUs = true;
 											folderScale = app.InstalledLocation.GetFolderAsync("en-us").AsTask().Result;
 											// Try to get alt string if other locales absent
 											cfolder = 0;
