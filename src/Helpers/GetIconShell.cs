@@ -52,7 +52,8 @@ namespace RetroUIStart.Helpers
 
         /// <summary>
         /// Returns a copy of the shell's small icon; the native handle is destroyed right after
-        /// copying, so the caller owns only the copy.
+        /// copying, so the caller owns only the copy. A failure to build the icon, as for an empty
+        /// shell handle, returns null instead of throwing.
         /// </summary>
         public static Icon GetSmallIcon(string fileName)
         {
@@ -61,11 +62,18 @@ namespace RetroUIStart.Helpers
               (uint)Marshal.SizeOf(shinfo),
               Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
 
-            // Clone copies the icon so DestroyIcon can release the shell handle without
-            // invalidating the returned object.
-            Icon icon16 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
-            Win32.DestroyIcon(shinfo.hIcon);
-            return icon16;
+            try
+            {
+                // Clone copies the icon so DestroyIcon can release the shell handle without
+                // invalidating the returned object.
+                Icon icon16 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+                Win32.DestroyIcon(shinfo.hIcon);
+                return icon16;
+            }
+            catch
+            {
+                return null;
+            }
         }
 
         /// <summary>

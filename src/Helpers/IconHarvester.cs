@@ -13,6 +13,9 @@ namespace RetroUIStart.Helpers {
     /// assume that layout.
     /// </summary>
     class IconHarvester {
+        [DllImport("User32.dll")]
+        private static extern int DestroyIcon(IntPtr hIcon);
+
         /// <summary>
         /// Returns the icon group at index in myfilename, preferring a 32-pixel 32-bit frame, then
         /// a 16-pixel one. There is no dispatch on extension: the file is always read as an icon
@@ -64,12 +67,9 @@ namespace RetroUIStart.Helpers {
                     if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32) {
                         myreturn = iFile;
                         return myreturn;
-                    } else {
-                        myreturn = NoIconFound(myfilename);
-                        return myreturn;
                     }
                 }
-                // Reached only when the split produced an empty array.
+                // Reached when no frame is 16 pixels at 32 bits per pixel.
                 myreturn = NoIconFound(myfilename);
                 return myreturn;
             } catch (System.ComponentModel.Win32Exception Win32Err) {
@@ -148,13 +148,8 @@ namespace RetroUIStart.Helpers {
                                     myreturn = iFile;
                                     return myreturn;
                                 }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
-                                    return myreturn;
-                                }
                             }
-                            // Only an empty split array reaches this line.
+                            // Reached when no frame is 16 pixels at 32 bits per pixel.
                             myreturn = NoIconFound(myfilename);
                             return myreturn;
                         }
@@ -191,7 +186,8 @@ namespace RetroUIStart.Helpers {
                         {
                             // The picture becomes a 256×256 icon, even in this 16-pixel getter,
                             // with transparent margins from MakeIcon.
-                            System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(myfilename), 256, true);
+                            using System.Drawing.Image picture = System.Drawing.Image.FromFile(myfilename);
+                            System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                             return myreturn;
                         }
                         break;
@@ -231,8 +227,8 @@ namespace RetroUIStart.Helpers {
                                     else if (myfilename.Contains("Podcasts"))
                                     {   //This icon only works on systems that with Windows Media Player, so we can only use this icon if the dll exits.
                                         // The Zune resource file is optional. Without it, no icon
-                                        // is chosen here and myreturn stays null going into
-                                        // SplitIcon.
+                                        // is chosen here, myreturn stays null and the null split
+                                        // gives the generic icon.
                                         if (File.Exists(@"C:\Program Files\Zune\ZuneResources.dll"))
                                         {
                                             using (IconExtractor extractorZune = new IconExtractor(@"C:\Program Files\Zune\ZuneResources.dll"))
@@ -264,6 +260,11 @@ namespace RetroUIStart.Helpers {
                             }
                             //To make things easy for everyone else I want it always in a reasonable (inefficient) format again
                             System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
+                            if (myIcons == null)
+                            {
+                                myreturn = NoIconFound(myfilename);
+                                return myreturn;
+                            }
                             foreach (System.Drawing.Icon iFile in myIcons)
                             {
                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
@@ -271,13 +272,8 @@ namespace RetroUIStart.Helpers {
                                     myreturn = iFile;
                                     return myreturn;
                                 }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
-                                    return myreturn;
-                                }
                             }
-                            // Reached only when the split result is empty.
+                            // Reached when no frame is 16 pixels at 32 bits per pixel.
                             myreturn = NoIconFound(myfilename);
                             return myreturn;
                         }
@@ -393,11 +389,6 @@ namespace RetroUIStart.Helpers {
                                             myreturn = iFile;
                                             return myreturn;
                                         }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(tstLnkColl);
-                                            return myreturn;
-                                        }
                                     }
                                     myreturn = NoIconFound(tstLnkColl);
                                     return myreturn;
@@ -432,7 +423,8 @@ namespace RetroUIStart.Helpers {
                                 {
                                     if (File.Exists(tstLnkColl))
                                     {
-                                        System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(tstLnkColl), 256, true);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
@@ -486,11 +478,6 @@ namespace RetroUIStart.Helpers {
                                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                                 {
                                                     myreturn = iFile;
-                                                    return myreturn;
-                                                }
-                                                else
-                                                {
-                                                    myreturn = NoIconFound(tstLnkColl);
                                                     return myreturn;
                                                 }
                                             }
@@ -597,11 +584,6 @@ namespace RetroUIStart.Helpers {
                                         myreturn = iFile;
                                         return myreturn;
                                     }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
-                                        return myreturn;
-                                    }
                                 }
                                 myreturn = NoIconFound(myfilename);
                                 return myreturn;
@@ -661,11 +643,6 @@ namespace RetroUIStart.Helpers {
                                     if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                     {
                                         myreturn = iFile;
-                                        return myreturn;
-                                    }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
                                         return myreturn;
                                     }
                                 }
@@ -732,11 +709,6 @@ namespace RetroUIStart.Helpers {
                                         if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                         {
                                             myreturn = iFile;
-                                            return myreturn;
-                                        }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(myfilename);
                                             return myreturn;
                                         }
                                     }
@@ -861,11 +833,6 @@ namespace RetroUIStart.Helpers {
                                     myreturn = iFile;
                                     return myreturn;
                                 }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
-                                    return myreturn;
-                                }
                             }
                             myreturn = NoIconFound(myfilename);
                             return myreturn;
@@ -896,7 +863,8 @@ namespace RetroUIStart.Helpers {
                         if (File.Exists(myfilename))
                         {
                             // Pictures are still rendered at 256 pixels here, not 32.
-                            System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(myfilename), 256, true);
+                            using System.Drawing.Image picture = System.Drawing.Image.FromFile(myfilename);
+                            System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                             return myreturn;
                         }
                         break;
@@ -933,7 +901,7 @@ namespace RetroUIStart.Helpers {
                                     {   //This icon only works on systems that with Windows Media Player, so we can only use this icon if the dll exits.
                                         // Only a Podcasts library reads the optional Zune file.
                                         // When that file is absent, myreturn keeps its null start
-                                        // value.
+                                        // value and the null split gives the generic icon.
                                         if (File.Exists(@"C:\Program Files\Zune\ZuneResources.dll"))
                                         {
                                             using (IconExtractor extractorZune = new IconExtractor(@"C:\Program Files\Zune\ZuneResources.dll"))
@@ -965,6 +933,11 @@ namespace RetroUIStart.Helpers {
                             }
                             //To make things easy for everyone else I want it always in a reasonable (inefficient) format again
                             System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
+                            if (myIcons == null)
+                            {
+                                myreturn = NoIconFound(myfilename);
+                                return myreturn;
+                            }
                             // The library icon gets the same 32-then-16 preference as the .exe
                             // case.
                             foreach (System.Drawing.Icon iFile in myIcons.Where(i => i.Width == 32 && IconHarvester.GetIconBitDepth(i) == 32))
@@ -977,11 +950,6 @@ namespace RetroUIStart.Helpers {
                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                 {
                                     myreturn = iFile;
-                                    return myreturn;
-                                }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
                                     return myreturn;
                                 }
                             }
@@ -1089,11 +1057,6 @@ namespace RetroUIStart.Helpers {
                                             myreturn = iFile;
                                             return myreturn;
                                         }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(tstLnkColl);
-                                            return myreturn;
-                                        }
                                     }
                                     myreturn = NoIconFound(tstLnkColl);
                                     return myreturn;
@@ -1125,7 +1088,8 @@ namespace RetroUIStart.Helpers {
                                 {
                                     if (File.Exists(tstLnkColl))
                                     {
-                                        System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(tstLnkColl), 256, true);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
@@ -1180,11 +1144,6 @@ namespace RetroUIStart.Helpers {
                                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                                 {
                                                     myreturn = iFile;
-                                                    return myreturn;
-                                                }
-                                                else
-                                                {
-                                                    myreturn = NoIconFound(tstLnkColl);
                                                     return myreturn;
                                                 }
                                             }
@@ -1290,11 +1249,6 @@ namespace RetroUIStart.Helpers {
                                         myreturn = iFile;
                                         return myreturn;
                                     }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
-                                        return myreturn;
-                                    }
                                 }
                                 myreturn = NoIconFound(myfilename);
                                 return myreturn;
@@ -1359,11 +1313,6 @@ namespace RetroUIStart.Helpers {
                                     if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                     {
                                         myreturn = iFile;
-                                        return myreturn;
-                                    }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
                                         return myreturn;
                                     }
                                 }
@@ -1434,11 +1383,6 @@ namespace RetroUIStart.Helpers {
                                         if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                         {
                                             myreturn = iFile;
-                                            return myreturn;
-                                        }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(myfilename);
                                             return myreturn;
                                         }
                                     }
@@ -1588,11 +1532,6 @@ namespace RetroUIStart.Helpers {
                                     myreturn = iFile;
                                     return myreturn;
                                 }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
-                                    return myreturn;
-                                }
                             }
                             myreturn = NoIconFound(myfilename);
                             return myreturn;
@@ -1624,7 +1563,8 @@ namespace RetroUIStart.Helpers {
                         {
                             // Pictures become 256×256 icons, matching the largest frame this
                             // getter looks for.
-                            System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(myfilename), 256, true);
+                            using System.Drawing.Image picture = System.Drawing.Image.FromFile(myfilename);
+                            System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                             return myreturn;
                         }
                         break;
@@ -1659,8 +1599,8 @@ namespace RetroUIStart.Helpers {
                                     else if (myfilename.Contains("Podcasts"))
                                     {   //This icon only works on systems that with Windows Media Player, so we can only use this icon if the dll exits.
                                         // When the optional Zune file is absent, nothing is
-                                        // assigned, and the null start value of myreturn is what
-                                        // gets split.
+                                        // assigned, and the null split of myreturn gives the
+                                        // generic icon.
                                         if (File.Exists(@"C:\Program Files\Zune\ZuneResources.dll"))
                                         {
                                             using (IconExtractor extractorZune = new IconExtractor(@"C:\Program Files\Zune\ZuneResources.dll"))
@@ -1691,6 +1631,11 @@ namespace RetroUIStart.Helpers {
                             }
                             //To make things easy for everyone else I want it always in a reasonable (inefficient) format again
                             System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
+                            if (myIcons == null)
+                            {
+                                myreturn = NoIconFound(myfilename);
+                                return myreturn;
+                            }
                             // The library icon runs through the same 256-to-32 ladder, so larger
                             // imageres.dll frames win when present.
                             foreach (System.Drawing.Icon iFile in myIcons.Where(i => i.Width == 256 && IconHarvester.GetIconBitDepth(i) == 32))
@@ -1728,11 +1673,6 @@ namespace RetroUIStart.Helpers {
                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                 {
                                     myreturn = iFile;
-                                    return myreturn;
-                                }
-                                else
-                                {
-                                    myreturn = NoIconFound(myfilename);
                                     return myreturn;
                                 }
                             }
@@ -1865,11 +1805,6 @@ namespace RetroUIStart.Helpers {
                                             myreturn = iFile;
                                             return myreturn;
                                         }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(tstLnkColl);
-                                            return myreturn;
-                                        }
                                     }
                                     myreturn = NoIconFound(tstLnkColl);
                                     return myreturn;
@@ -1901,7 +1836,8 @@ namespace RetroUIStart.Helpers {
                                 {   //Not sure this case would ever occur
                                     if (File.Exists(tstLnkColl))
                                     {
-                                        System.Drawing.Icon myreturn = MakeIcon(System.Drawing.Image.FromFile(tstLnkColl), 256, true);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
@@ -1980,11 +1916,6 @@ namespace RetroUIStart.Helpers {
                                                 if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                                 {
                                                     myreturn = iFile;
-                                                    return myreturn;
-                                                }
-                                                else
-                                                {
-                                                    myreturn = NoIconFound(tstLnkColl);
                                                     return myreturn;
                                                 }
                                             }
@@ -2111,11 +2042,6 @@ namespace RetroUIStart.Helpers {
                                         myreturn = iFile;
                                         return myreturn;
                                     }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
-                                        return myreturn;
-                                    }
                                 }
                                 myreturn = NoIconFound(myfilename);
                                 return myreturn;
@@ -2205,11 +2131,6 @@ namespace RetroUIStart.Helpers {
                                     if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                     {
                                         myreturn = iFile;
-                                        return myreturn;
-                                    }
-                                    else
-                                    {
-                                        myreturn = NoIconFound(myfilename);
                                         return myreturn;
                                     }
                                 }
@@ -2305,11 +2226,6 @@ namespace RetroUIStart.Helpers {
                                         if (iFile.Width == 16 && IconHarvester.GetIconBitDepth(iFile) == 32)
                                         {
                                             myreturn = iFile;
-                                            return myreturn;
-                                        }
-                                        else
-                                        {
-                                            myreturn = NoIconFound(myfilename);
                                             return myreturn;
                                         }
                                     }
@@ -2466,8 +2382,8 @@ namespace RetroUIStart.Helpers {
             // Bitmap(int, int) uses 32-bit ARGB, and its pixels start fully transparent. So the
             // margins left by the aspect-ratio branch stay see-through instead of showing a
             // colour.
-            System.Drawing.Bitmap square = new System.Drawing.Bitmap(size, size); // create new bitmap
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(square); // allow drawing to it
+            using System.Drawing.Bitmap square = new System.Drawing.Bitmap(size, size); // create new bitmap
+            using System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(square); // allow drawing to it
 
             int x, y, height, width;
             //Instead of discarding the second part of condition we can use it to determine whether original image is square.
@@ -2517,10 +2433,13 @@ namespace RetroUIStart.Helpers {
             g.DrawImage(img, x, y, width, height);
             g.Flush();
 
-            // GetHicon builds a GDI icon handle from the finished bitmap, and the returned Icon
-            // wraps that handle. Drawing has to be complete and flushed before this line, because
-            // later changes to square are not seen by the icon.
-            return System.Drawing.Icon.FromHandle(square.GetHicon());
+            // GetHicon builds a GDI icon handle from the finished bitmap. Drawing has to be complete
+            // and flushed before this line, because later changes to square are not seen by the
+            // icon. The returned Icon is a copy that owns its handle, so the built one is destroyed.
+            IntPtr hIcon = square.GetHicon();
+            System.Drawing.Icon icon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(hIcon).Clone();
+            DestroyIcon(hIcon);
+            return icon;
         }
         /// <summary>
         /// Returns the colour depth that the size loops test against 32. Every frame those loops
