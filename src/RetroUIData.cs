@@ -608,7 +608,7 @@ namespace RetroUIStart
                 from f in librarySearch
                 let mydir = new FileInfo(f)
                 where
-                    !mydir.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System) &&
+                    (mydir.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0 &&
                     mydir.Extension == ".library-ms"
                 select
                     new LibraryFolder

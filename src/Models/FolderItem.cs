@@ -89,7 +89,7 @@ namespace RetroUIStart.Models
                 // add files
                 if (IncludeFileChildren)
                 {
-                    var files = folder.GetFiles().Where(file => !file.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System));
+                    var files = folder.GetFiles().Where(file => (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0);
                     foreach (var file in files)
                     {
                         INavTreeItem item = new FileItem
@@ -98,23 +98,24 @@ namespace RetroUIStart.Models
                             FriendlyName = Helpers.FileHelper.TrimExtension(file.Name)
                         };
                         fileItems.Add(item);
-                        namelist.Add(file.Name, index++);
+                        // A folder taken from the secondary path can already hold this name.
+                        namelist[file.Name] = index++;
                     }
 
 
                     //fix for users folder system.
                     // ReSharper disable once InvertIf
-                    if (_sp != null)
+                    if (_sp != null && Directory.Exists(SecondayPath))
                     {
                         var secpath = new DirectoryInfo(SecondayPath);
                         var files2 = secpath.GetFiles();
                         // only add files that do not match directory names
                         foreach (var file in files2)
                         {
-                            // Skips hidden system files and names already taken, so the copy in
+                            // Skips hidden or system files and names already taken, so the copy in
                             // the primary folder wins.
                             if (
-                                file.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System) ||
+                                (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) != 0 ||
                                 namelist.ContainsKey(file.Name)) continue;
 
                             INavTreeItem item = new FileItem

@@ -230,11 +230,10 @@ namespace RetroUIStart.Models
                         namelist.Add(directories.Name, index++);
                     } // else
                 }
-                folderItems.Sort(new Helpers.INavTreeItemComparison());
                 // only do this concerning files on 
                 if (IncludeFileChildren)
                 {
-                    var files = programs.GetFiles().Where(file => !file.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System));
+                    var files = programs.GetFiles().Where(file => (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0);
                     // only add files that do not match directory names
                     foreach (var myfile in files.Where(file => !namelist.ContainsKey(file.Name)))
                     {
@@ -248,6 +247,9 @@ namespace RetroUIStart.Models
                     }
                 } // check if files
             } // foreach
+            // Sorted only after both trees are read, so the stored indices still hold while the
+            // second tree is merged.
+            folderItems.Sort(new Helpers.INavTreeItemComparison());
             if (IncludeFileChildren == true)
             {
                 fileItems.Sort(new Helpers.INavTreeItemComparison());

@@ -49,6 +49,11 @@ namespace RetroUIStart.Views
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e) {
 
+            // A press starts a new gesture: a press outside the scroll viewer finds no tile, and a
+            // mouse press keeps no travel from an earlier touch scroll.
+            pinnedbutton = null;
+            if (e.StylusDevice == null)
+                deltaTouch = new Point();
             if (sv.IsMouseOver) {
                 pinnedbutton = TreeHelper.TryFindFromPoint<PinnedButtonView>(this, e.GetPosition(this));
                 if (pinnedbutton != null) {
@@ -99,6 +104,8 @@ namespace RetroUIStart.Views
 
 
             pinnedbutton = TreeHelper.TryFindFromTouchPoint<PinnedButtonView>(this, e.GetTouchPoint(uiElement));
+            // Each touch starts with no travel, so a tap after a scroll still launches.
+            deltaTouch = new Point();
             if (uiElement == null)
                 return;
             var touchPoint = e.GetTouchPoint(uiElement);

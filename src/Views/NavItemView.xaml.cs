@@ -204,24 +204,21 @@ namespace RetroUIStart.Views
                 var files = new List<NavItemView>();
                 myhash.Clear();
                 counter = 0;
-                // HasFlag with the combined mask is true only when a file is both Hidden and
-                // System, so a file that is just hidden is still listed.
-                foreach (var file in di.GetFiles().Where(file => !file.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System)))
+                // Files that are hidden or system are left out.
+                foreach (var file in di.GetFiles().Where(file => (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0))
                 {
                     niv = new NavItemView(FileHelper.TrimExtension(file.Name), IconHelper.GetIcon(file.FullName, 32),
                            file.FullName, 1, AmIPinned(file.FullName)) { MyParent = this };
                     files.Add(niv);
                     myhash.Add(file.Name, counter++);
                 }
-                if (SecondaryPath != null)
+                // A secondary folder that no longer exists adds no files.
+                if (SecondaryPath != null && Directory.Exists(SecondaryPath))
                 {
                     var sd = new DirectoryInfo(SecondaryPath);
-                    // Unlike the primary folder, this has no Exists check, so a missing secondary
-                    // path throws here; only UnauthorizedAccessException is caught below, so
-                    // anything else leaves this method.
                     foreach (var file in sd.GetFiles())
                     {
-                        if (file.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System)) continue;
+                        if ((file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) != 0) continue;
                         // A file in the secondary folder whose name, extension included, matches
                         // one already listed from the primary folder is skipped, so the primary
                         // copy wins.

@@ -48,6 +48,11 @@ namespace RetroUIStart.Views
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
+            // A press starts a new gesture: a press outside the scroll viewer finds no tile, and a
+            // mouse press keeps no travel from an earlier touch scroll.
+            pinnedbutton = null;
+            if (e.StylusDevice == null)
+                deltaTouch = new Point();
             if (sv.IsMouseOver)
             {
                 pinnedbutton = TreeHelper.TryFindFromPoint<PinnedButtonView>(this, e.GetPosition(this));
@@ -86,6 +91,8 @@ namespace RetroUIStart.Views
         {
             FrameworkElement element = sender as FrameworkElement;
             pinnedbutton = TreeHelper.TryFindFromTouchPoint<PinnedButtonView>(this, e.GetTouchPoint(element));
+            // Each touch starts with no travel, so a tap after a scroll still launches.
+            deltaTouch = new Point();
             if (element == null)
             {
                 return;
@@ -104,8 +111,8 @@ namespace RetroUIStart.Views
         {
             TouchPoint touchPoint = e.GetTouchPoint(this);
             // Measured as start minus current, so dragging a finger upward gives a positive delta
-            // and scrolls down. deltaTouch is never reset, so a tap decision on mouse-up still
-            // sees the last swipe's distance.
+            // and scrolls down. deltaTouch is reset at each touch down, so a tap decision on
+            // mouse-up sees only this gesture's distance.
             deltaTouch = new Point(startTouch.X - touchPoint.Position.X, startTouch.Y - touchPoint.Position.Y);
             // Movements under 15 pixels on both axes are left alone so a slightly shaky tap does
             // not scroll.

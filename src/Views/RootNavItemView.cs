@@ -90,7 +90,7 @@ namespace RetroUIStart.Views
 					{
 						foreach (var fi in dir.GetFiles())
 						{
-							if (fi.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System))
+							if ((fi.Attributes & (FileAttributes.Hidden | FileAttributes.System)) != 0)
 							{
 								continue;
 							}

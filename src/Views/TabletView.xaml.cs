@@ -20,7 +20,8 @@ namespace RetroUIStart.Views
         /// </summary>
         private const double PixelsToMoveToBeConsideredScroll = 15d;
         /// <summary>
-        /// Only sv_TouchMove writes this. The mouse-up launch checks read whatever it last held.
+        /// sv_TouchMove writes this, and a touch down or a mouse press resets it. The mouse-up
+        /// launch checks read whatever it last held.
         /// </summary>
         private Point deltaTouch;
         private PinnedTabletButtonView pinnedbutton;
@@ -57,6 +58,11 @@ namespace RetroUIStart.Views
         /// </summary>
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
+            // A press starts a new gesture: a press outside the scroll viewer finds no tile, and a
+            // mouse press keeps no travel from an earlier touch scroll.
+            this.pinnedbutton = null;
+            if (e.StylusDevice == null)
+                this.deltaTouch = new Point();
             // Mouse capture lets the matching button-up reach this control even if the pointer
             // leaves the tile. The button found here is kept for the button-up handler, which does
             // not hit-test again.
@@ -123,6 +129,8 @@ namespace RetroUIStart.Views
 
             //intial touch we searh for a PinnedButton from the point where the user has clicked
             this.pinnedbutton = Helpers.TreeHelper.TryFindFromTouchPoint<PinnedTabletButtonView>(this, e.GetTouchPoint(uielem));
+            // Each touch starts with no travel, so a tap after a scroll still launches.
+            this.deltaTouch = new Point();
 
 
             if (uielem == null) return;

@@ -67,6 +67,11 @@ namespace RetroUIStart.Views
         /// collapsed, so the matching release still reaches this control after the pointer drifts.
         /// </summary>
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e) {
+            // A press starts a new gesture: a press outside the scroll viewer finds no tile, and a
+            // mouse press keeps no travel from an earlier touch scroll.
+            pinnedbutton = null;
+            if (e.StylusDevice == null)
+                deltaTouch = new Point();
             if (sv.IsMouseOver) {
                 pinnedbutton = TreeHelper.TryFindFromPoint<Win7PinnedButtonView>(this, e.GetPosition(this));
                 if (pinnedbutton != null) {
@@ -114,6 +119,8 @@ namespace RetroUIStart.Views
             // The hit-tested button is stored before the null check on the sender, so it is
             // refreshed on every touch down.
             pinnedbutton = TreeHelper.TryFindFromTouchPoint<Win7PinnedButtonView>(this, e.GetTouchPoint(uiElement));
+            // Each touch starts with no travel, so a tap after a scroll still launches.
+            deltaTouch = new Point();
             if (uiElement == null)
                 return;
             var touchPoint = e.GetTouchPoint(uiElement);

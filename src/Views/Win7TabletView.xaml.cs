@@ -27,9 +27,8 @@ namespace RetroUIStart.Views
         // movement can scroll the view
         private Point deltaTouch;
         /// <summary>
-        /// Set on every left press over the scroll viewer and every touch down, and read on release
-        /// and touch move; a stale value persists until the next press replaces it, possibly with
-        /// null.
+        /// Set on every left press and every touch down, and read on release and touch move; a
+        /// press outside the scroll viewer sets it to null.
         /// </summary>
         private Win7PinnedTabletButtonView pinnedbutton;
         private Point startOffset;
@@ -82,6 +81,11 @@ namespace RetroUIStart.Views
         /// </summary>
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
+            // A press starts a new gesture: a press outside the scroll viewer finds no tile, and a
+            // mouse press keeps no travel from an earlier touch scroll.
+            pinnedbutton = null;
+            if (e.StylusDevice == null)
+                deltaTouch = new Point();
             if (sv.IsMouseOver)
             {
                 // Find the pinned button that the mouse is over
@@ -115,8 +119,8 @@ namespace RetroUIStart.Views
             {
                 if (pinnedbutton.Action == "AddBlank")
                 {
-                    // deltaTouch is only updated by touch moves, so for plain mouse input it keeps
-                    // the last drag's value; a drag of 15 or more pixels suppresses this launch.
+                    // deltaTouch is updated by touch moves and reset by each press, so only a touch
+                    // drag of 15 or more pixels suppresses this launch.
                     if (Math.Abs(deltaTouch.Y) < PixelsToMoveToBeConsideredScroll)
                     {
                         AppLauncher.LaunchApp(pinnedbutton.Action);
@@ -159,6 +163,8 @@ namespace RetroUIStart.Views
 
             // Find the pinned button that the touch is over
             pinnedbutton = TreeHelper.TryFindFromTouchPoint<Win7PinnedTabletButtonView>(this, e.GetTouchPoint(uc));
+            // Each touch starts with no travel, so a tap after a scroll still launches.
+            deltaTouch = new Point();
 
             // Remember the original scroll vector
             if (uc == null) return;
