@@ -52,8 +52,7 @@ namespace RetroUIStart.Helpers
 
         /// <summary>
         /// Returns a copy of the shell's small icon; the native handle is destroyed right after
-        /// copying, so the caller owns only the copy. A failure to build the icon, as for an empty
-        /// shell handle, returns null instead of throwing.
+        /// copying, so the caller owns only the copy. Returns null when the shell gives no icon.
         /// </summary>
         public static Icon GetSmallIcon(string fileName)
         {
@@ -62,18 +61,15 @@ namespace RetroUIStart.Helpers
               (uint)Marshal.SizeOf(shinfo),
               Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
 
-            try
-            {
-                // Clone copies the icon so DestroyIcon can release the shell handle without
-                // invalidating the returned object.
-                Icon icon16 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
-                Win32.DestroyIcon(shinfo.hIcon);
-                return icon16;
-            }
-            catch
-            {
+            // No icon handle from the shell gives no icon, since FromHandle throws on an empty one.
+            if (shinfo.hIcon == IntPtr.Zero)
                 return null;
-            }
+
+            // Clone copies the icon so DestroyIcon can release the shell handle without
+            // invalidating the returned object.
+            Icon icon16 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+            Win32.DestroyIcon(shinfo.hIcon);
+            return icon16;
         }
 
         /// <summary>
