@@ -592,24 +592,24 @@ namespace RetroUIStart.Helpers {
     /// </summary>
     public static void UpdateAppsFound() {
       var hkcr = Registry.CurrentUser;
-      var softwareKey = hkcr.OpenSubKey("Software");
+      using var softwareKey = hkcr.OpenSubKey("Software");
       if (softwareKey == null)
         return;
-      var classesKey = softwareKey.OpenSubKey("Classes");
+      using var classesKey = softwareKey.OpenSubKey("Classes");
       if (classesKey == null)
         return;
-      var activatableClassesKey = classesKey.OpenSubKey("ActivatableClasses");
+      using var activatableClassesKey = classesKey.OpenSubKey("ActivatableClasses");
       if (activatableClassesKey == null)
         return;
-      var packageKey = activatableClassesKey.OpenSubKey("Package");
+      using var packageKey = activatableClassesKey.OpenSubKey("Package");
       // Recreated on every call, so uninstalled apps drop out.
       AppsFound = new Dictionary<string, string>();
       if (packageKey != null) {
         foreach (var pkgName in packageKey.GetSubKeyNames()) {
           if (!pkgName.tlc("defaultbrowser_nopublisherid")) {
-            var packageClassKey = packageKey.OpenSubKey(pkgName);
+            using var packageClassKey = packageKey.OpenSubKey(pkgName);
             if (packageClassKey != null) {
-              var nextDrill = packageClassKey.OpenSubKey("Server");
+              using var nextDrill = packageClassKey.OpenSubKey("Server");
               if (nextDrill != null) {
                 RegistryKey OpenInnerKey(string appInner) {
                   return nextDrill.OpenSubKey(appInner);
