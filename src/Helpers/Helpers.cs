@@ -464,8 +464,7 @@ namespace RetroUIStart.Helpers {
       // Without the package there is no manifest to read, so the fallback colour is used.
       if (package == null)
         return new SolidColorBrush(Colors.Black);
-      if (package != null)
-        packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
+      packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
       using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
       var ns = XElement.Load(manifestStream);
       var xmlNamespace = ns.GetDefaultNamespace();
