@@ -605,7 +605,7 @@ namespace RetroUIStart.Helpers {
       AppsFound = new Dictionary<string, string>();
       if (packageKey != null) {
         foreach (var pkgName in packageKey.GetSubKeyNames()) {
-          if (!pkgName.tlc("defaultbrowser_nopublisherid")) {
+          if (!pkgName.ContainsIgnoreCase("defaultbrowser_nopublisherid")) {
             using var packageClassKey = packageKey.OpenSubKey(pkgName);
             if (packageClassKey != null) {
               using var nextDrill = packageClassKey.OpenSubKey("Server");

@@ -8,9 +8,9 @@ namespace RetroUIStart.Helpers
     public static class MetroHelper
     {
         /// <summary>
-        /// True when s contains value, ignoring case ("to lower contains").
+        /// True when s contains value, ignoring case.
         /// </summary>
-        public static bool tlc(this string s, string value)
+        public static bool ContainsIgnoreCase(this string s, string value)
         {
             return s.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
         }

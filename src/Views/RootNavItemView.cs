@@ -126,7 +126,7 @@ namespace RetroUIStart.Views
 							RegistryKey curkey;
 							foreach (string appxName in package.GetSubKeyNames())
 							{
-								if (!MetroHelper.tlc(appxName, "defaultbrowser_nopublisherid"))
+								if (!MetroHelper.ContainsIgnoreCase(appxName, "defaultbrowser_nopublisherid"))
 								{
 									using RegistryKey mainkey = package.OpenSubKey(appxName);
 									if (mainkey != null)

@@ -6,11 +6,11 @@ namespace RetroUIStart.Tests
     public class MetroHelperTests
     {
         [Fact]
-        public void Tlc_FindsTheValueIgnoringCase()
+        public void ContainsIgnoreCase_FindsTheValueIgnoringCase()
         {
-            Assert.True("DefaultBrowser_NOPUBLISHERID".tlc("defaultbrowser_nopublisherid"));
-            Assert.True(MetroHelper.tlc("Microsoft.WindowsCalculator", "CALCULATOR"));
-            Assert.False("Microsoft.WindowsCalculator".tlc("defaultbrowser_nopublisherid"));
+            Assert.True("DefaultBrowser_NOPUBLISHERID".ContainsIgnoreCase("defaultbrowser_nopublisherid"));
+            Assert.True(MetroHelper.ContainsIgnoreCase("Microsoft.WindowsCalculator", "CALCULATOR"));
+            Assert.False("Microsoft.WindowsCalculator".ContainsIgnoreCase("defaultbrowser_nopublisherid"));
         }
     }
 }
