@@ -84,52 +84,43 @@ namespace RetroUIStart.Helpers {
                 var icon = sl.Icon;
                 if (icon == null)
                   return null;
-                var imgsrcstring = icon.ToImageSource();
+                var imgSource = icon.ToImageSource();
                 icon.Dispose();
-                return imgsrcstring;
+                return imgSource;
               }
-              var converter = new FileToImageIconConverter(iconpath, iconsize);
-              var imgSource = converter.Icon;
-              return imgSource;
+              return new FileToImageIconConverter(iconpath, iconsize).Icon;
             }
             var icon2 = sl.Icon;
             if (icon2 == null)
               return null;
-            var imgsrcstring2 = icon2.ToImageSource();
+            var imgSource2 = icon2.ToImageSource();
             icon2.Dispose();
-            return imgsrcstring2;
+            return imgSource2;
           }
-          var converter2 = new FileToImageIconConverter(fiLnk.FullName, iconsize);
-          var imgSource2 = converter2.Icon;
-          return imgSource2;
+          return new FileToImageIconConverter(fiLnk.FullName, iconsize).Icon;
         }
         // Any target that mentions explorer.exe gets the bundled file manager image instead of the
         // Explorer icon.
         if (targetpath.Contains("explorer.exe"))
           return new BitmapImage(new Uri(@"Resources\fileman.png", UriKind.RelativeOrAbsolute));
         if (File.Exists(targetpath)) {
-          var converter = new FileToImageIconConverter(targetpath, iconsize);
-          var imgSource = converter.Icon;
-          return imgSource;
+          return new FileToImageIconConverter(targetpath, iconsize).Icon;
         } else {
           // The target is missing, so the icon falls back to the shortcut's IconPath when that
           // file exists. Otherwise the icon comes from the .lnk file itself.
           if (!File.Exists(iconpath)) {
-            var converter = new FileToImageIconConverter(fiLnk.FullName, iconsize);
-            var imgSource = converter.Icon;
-            return imgSource;
+            return new FileToImageIconConverter(fiLnk.FullName, iconsize).Icon;
           } else {
             var icon = sl.Icon;
             if (icon == null)
               return null;
-            var imgsrcstring = icon.ToImageSource();
+            var imgSource = icon.ToImageSource();
             icon.Dispose();
-            return imgsrcstring;
+            return imgSource;
           }
         }
       } else {
-        var extension2 = System.IO.Path.GetExtension(filename);
-        if (extension2 != null && extension2.ToLower() == ".url") {
+        if (extension != null && extension.ToLower() == ".url") {
           var inifile = new IniFile(filename);
           // A RetroUI-specific icon entry overrides the standard InternetShortcut IconFile. Only
           // the RetroUI entry has environment variables expanded.
@@ -139,43 +130,28 @@ namespace RetroUIStart.Helpers {
             if (iconfile.Contains("%")) {
               var _iconfile = Environment.ExpandEnvironmentVariables(iconfile);
               if (File.Exists(_iconfile)) {
-                var converter = new FileToImageIconConverter(_iconfile, iconsize);
-                var imgSource = converter.Icon;
-                return imgSource;
+                return new FileToImageIconConverter(_iconfile, iconsize).Icon;
               } else {
-                var converter = new FileToImageIconConverter(filename, iconsize);
-                var imgSource = converter.Icon;
-                return imgSource;
+                return new FileToImageIconConverter(filename, iconsize).Icon;
               }
             } else {
               if (File.Exists(iconfile)) {
-                var converter = new FileToImageIconConverter(iconfile, iconsize);
-                var imgSource = converter.Icon;
-                return imgSource;
+                return new FileToImageIconConverter(iconfile, iconsize).Icon;
               } else {
-                var converter = new FileToImageIconConverter(filename, iconsize);
-                var imgSource = converter.Icon;
-                return imgSource;
+                return new FileToImageIconConverter(filename, iconsize).Icon;
               }
             }
           } else if (!string.IsNullOrEmpty(iconfile2)) {
             if (File.Exists(iconfile2)) {
-              var converter = new FileToImageIconConverter(iconfile2, iconsize);
-              var imgSource = converter.Icon;
-              return imgSource;
+              return new FileToImageIconConverter(iconfile2, iconsize).Icon;
             } else {
-              var converter = new FileToImageIconConverter(filename, iconsize);
-              var imgSource = converter.Icon;
-              return imgSource;
+              return new FileToImageIconConverter(filename, iconsize).Icon;
             }
           } else {
-            var converter = new FileToImageIconConverter(filename, iconsize);
-            var imgSource = converter.Icon;
-            return imgSource;
+            return new FileToImageIconConverter(filename, iconsize).Icon;
           }
         } else {
-          var extension3 = System.IO.Path.GetExtension(filename);
-          if (extension3 != null && extension3.ToLower() == ".library-ms") {
+          if (extension != null && extension.ToLower() == ".library-ms") {
             // Checks are by substring in this order, so a path containing both "Documents" and
             // "Music" gets the documents image. Unmatched libraries get the generic library image.
             if (filename.Contains("Documents"))
@@ -210,9 +186,7 @@ namespace RetroUIStart.Helpers {
                   // checked after expansion. Other names go to ExtractAssociatedIcon.
                   if (filename.Contains(":\\")) {
                     if (!fi.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System)) {
-                      var converter = new FileToImageIconConverter(fi.FullName, iconsize);
-                      var imgSource = converter.Icon;
-                      return imgSource;
+                      return new FileToImageIconConverter(fi.FullName, iconsize).Icon;
                     } else
                       return null;
                   } else {
@@ -220,9 +194,7 @@ namespace RetroUIStart.Helpers {
                       var _filename = Environment.ExpandEnvironmentVariables(filename);
                       if (File.Exists(_filename) || Directory.Exists(_filename)) {
                         if (!fi.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System)) {
-                          var converter = new FileToImageIconConverter(fi.FullName, iconsize);
-                          var imgSource = converter.Icon;
-                          return imgSource;
+                          return new FileToImageIconConverter(fi.FullName, iconsize).Icon;
                         } else
                           return null;
                       } else
@@ -230,8 +202,7 @@ namespace RetroUIStart.Helpers {
                     }
                   }
                   using var associatedIcon = System.Drawing.Icon.ExtractAssociatedIcon(filename);
-                  var imgsrcstring = associatedIcon.ToImageSource();
-                  return imgsrcstring;
+                  return associatedIcon.ToImageSource();
                 }
               }
               // Neither a file nor a directory exists at this path, so there is no icon.
@@ -353,10 +324,8 @@ namespace RetroUIStart.Helpers {
             if (t != null) {
               var logo = package.InstalledLocation.Path + "\\" + t.Value;
 
-              var element = properties;
-
               {
-                var element2 = element.Element(xmlNamespace + "DisplayName");
+                var element2 = properties.Element(xmlNamespace + "DisplayName");
                 if (element2 != null) {
                   var displayName = element2.Value;
                   try {
@@ -375,14 +344,14 @@ namespace RetroUIStart.Helpers {
                     if (displayName.Contains("retroui-resource")) {
                       var element3 = ns.Element(xmlNamespace + "Applications");
                       if (element3 != null) {
-                        var fownell = from application in element3.Elements(xmlNamespace + "Application")
-                                      where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
-                                      select application.Element(xmlNamespace + "VisualElements") into element4
-                                      where element4 != null
-                                      select element4;
+                        var visualElements = from application in element3.Elements(xmlNamespace + "Application")
+                                             where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
+                                             select application.Element(xmlNamespace + "VisualElements") into element4
+                                             where element4 != null
+                                             select element4;
 
-                        foreach (var encoderP in fownell)
-                          logo = package.InstalledLocation.Path + "\\" + encoderP.Attribute("Logo").Value;
+                        foreach (var visualElement in visualElements)
+                          logo = package.InstalledLocation.Path + "\\" + visualElement.Attribute("Logo").Value;
                       }
                     }
                   }
@@ -487,15 +456,15 @@ namespace RetroUIStart.Helpers {
               if (displayName.Contains("retroui-resource")) {
                 var element = ns.Element(xmlNamespace + "Applications");
                 if (element != null) {
-                  var fownell = from application in element.Elements(xmlNamespace + "Application")
-                                where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
-                                select application.Element(xmlNamespace + "VisualElements") into element1
-                                where element1 != null
-                                select element1;
+                  var visualElements = from application in element.Elements(xmlNamespace + "Application")
+                                       where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
+                                       select application.Element(xmlNamespace + "VisualElements") into element1
+                                       where element1 != null
+                                       select element1;
 
 
-                  foreach (var encoderP in fownell)
-                    bkgrnd = encoderP.Attribute("BackgroundColor").Value;
+                  foreach (var visualElement in visualElements)
+                    bkgrnd = visualElement.Attribute("BackgroundColor").Value;
                 }
               }
             }
@@ -590,8 +559,8 @@ namespace RetroUIStart.Helpers {
     /// missing, it returns early and AppsFound keeps its previous value.
     /// </summary>
     public static void UpdateAppsFound() {
-      var hkcr = Registry.CurrentUser;
-      using var softwareKey = hkcr.OpenSubKey("Software");
+      var hkcu = Registry.CurrentUser;
+      using var softwareKey = hkcu.OpenSubKey("Software");
       if (softwareKey == null)
         return;
       using var classesKey = softwareKey.OpenSubKey("Classes");
@@ -608,17 +577,17 @@ namespace RetroUIStart.Helpers {
           if (!pkgName.ContainsIgnoreCase("defaultbrowser_nopublisherid")) {
             using var packageClassKey = packageKey.OpenSubKey(pkgName);
             if (packageClassKey != null) {
-              using var nextDrill = packageClassKey.OpenSubKey("Server");
-              if (nextDrill != null) {
-                RegistryKey OpenInnerKey(string appInner) {
-                  return nextDrill.OpenSubKey(appInner);
+              using var serverKey = packageClassKey.OpenSubKey("Server");
+              if (serverKey != null) {
+                RegistryKey OpenAppKey(string appKeyName) {
+                  return serverKey.OpenSubKey(appKeyName);
                 }
 
                 // Where is evaluated lazily while the foreach adds entries. A repeated ID, even
                 // within the same package, is therefore skipped rather than causing Add to throw.
-                var server = nextDrill.GetSubKeyNames().Select(OpenInnerKey).Where(finalDestination => finalDestination.GetValueNames().Contains("AppUserModelId")).Select(finalDestination => finalDestination.GetValue("AppUserModelId").ToString()).Where(temp => !AppsFound.ContainsKey(temp));
-                foreach (var s in server) 
-                  AppsFound.Add(s, pkgName);
+                var appUserModelIds = serverKey.GetSubKeyNames().Select(OpenAppKey).Where(appKey => appKey.GetValueNames().Contains("AppUserModelId")).Select(appKey => appKey.GetValue("AppUserModelId").ToString()).Where(appUserModelId => !AppsFound.ContainsKey(appUserModelId));
+                foreach (var appUserModelId in appUserModelIds)
+                  AppsFound.Add(appUserModelId, pkgName);
               }
             }
           }
