@@ -312,30 +312,29 @@ namespace RetroUIStart.Helpers {
                         // A missing .lnk file gets the generic icon without being opened.
                         if (File.Exists(myfilename))
                         {
-                            ShellShortcut linkColl = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
-                            string tstLnkColl = linkColl.Path;
+                            ShellShortcut shortcut = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
+                            string targetPath = shortcut.Path;
                             // An empty or null target matches no extension test. It falls through
                             // the picture test and the existence tests and ends in the generic
                             // icon.
-                            string fileExtensionTwo = Path.GetExtension(tstLnkColl);//guard clause
-                            if (fileExtensionTwo != null && fileExtensionTwo.ToLower() == ".exe")
+                            string targetExtension = Path.GetExtension(targetPath);//guard clause
+                            if (targetExtension != null && targetExtension.ToLower() == ".exe")
                             {
                                 try
                                 {
                                     System.Drawing.Icon myreturn = null;
-                                    string filenamenoExt = Path.GetFileNameWithoutExtension(tstLnkColl); //guard clause
+                                    string targetName = Path.GetFileNameWithoutExtension(targetPath); //guard clause
                                     // Targets whose file name starts with "_" or "MP_" skip
                                     // IconExtractor and take the shell's associated icon. It is a
                                     // prefix test on the name without extension, so "MP_x.exe"
-                                    // qualifies and "xMP_.exe" does not. filenamenoExt cannot be
+                                    // qualifies and "xMP_.exe" does not. targetName cannot be
                                     // null here, because the extension test above already proved
-                                    // tstLnkColl is not null.
-                                    if (filenamenoExt != null && (filenamenoExt.StartsWith("_") || filenamenoExt.StartsWith("MP_")))
+                                    // targetPath is not null.
+                                    if (targetName != null && (targetName.StartsWith("_") || targetName.StartsWith("MP_")))
                                     {
-                                        if (File.Exists(tstLnkColl))
+                                        if (File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
-                                            return myreturnTwo;
+                                            return System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         }
                                         else
                                         {
@@ -344,19 +343,18 @@ namespace RetroUIStart.Helpers {
                                             // therefore the shortcut file's own associated icon.
                                             // Every other fallback in this case passes the target
                                             // path.
-                                            System.Drawing.Icon myreturnTwo = NoIconFound(myfilename);
-                                            return myreturnTwo;
+                                            return NoIconFound(myfilename);
                                         }
                                     }                                    
                                     // From here the target is read like the .exe case, with the
                                     // target path in place of myfilename.
-                                    using (IconExtractor extractor = new IconExtractor(tstLnkColl))
+                                    using (IconExtractor extractor = new IconExtractor(targetPath))
                                     {
                                         if (extractor.IconCount == 0)
                                         {
                                             // The target path goes to NoIconFound, so its
                                             // associated-icon fallback applies to the target file.
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
 
@@ -378,7 +376,7 @@ namespace RetroUIStart.Helpers {
                                     System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
                                     if (myIcons == null)
                                     {
-                                        myreturn = NoIconFound(tstLnkColl);
+                                        myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
 
@@ -390,56 +388,55 @@ namespace RetroUIStart.Helpers {
                                             return myreturn;
                                         }
                                     }
-                                    myreturn = NoIconFound(tstLnkColl);
+                                    myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                                 catch (System.ComponentModel.Win32Exception Win32Err)
                                 {
                                     // Fallback for the target: its associated icon if it exists.
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
                                 catch (System.BadImageFormatException BadImg)
                                 {
                                     //This is usually:  Error converting 0x2 (2)
-                                    System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                    System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                             }
                             else
                             {
-                                string fileExtensionThree = Path.GetExtension(tstLnkColl);//guard clause
                                 // Pictures that are shortcut targets are scaled to 256-pixel
                                 // icons, like pictures in the menu itself.
-                                if (fileExtensionThree != null && (fileExtensionThree.ToLower() == ".jpg" || fileExtensionThree.ToLower() == ".png" || fileExtensionThree.ToLower() == ".gif" || fileExtensionThree.ToLower() == ".bmp"))
+                                if (targetExtension != null && (targetExtension.ToLower() == ".jpg" || targetExtension.ToLower() == ".png" || targetExtension.ToLower() == ".gif" || targetExtension.ToLower() == ".bmp"))
                                 {
-                                    if (File.Exists(tstLnkColl))
+                                    if (File.Exists(targetPath))
                                     {
-                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(targetPath);
                                         System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
-                                else if (File.Exists(tstLnkColl) || System.IO.Directory.Exists(tstLnkColl))
+                                else if (File.Exists(targetPath) || System.IO.Directory.Exists(targetPath))
                                 {
                                     // GetAttributes throws for a path that does not exist. That is
                                     // why the File.Exists/Directory.Exists test just above has to
                                     // come first, and why the two tests cannot be merged into this
                                     // call.
-                                    FileAttributes attr = File.GetAttributes(tstLnkColl);
+                                    FileAttributes attr = File.GetAttributes(targetPath);
                                     // Attributes are flags, so a folder can also carry ReadOnly,
                                     // Hidden or System. The mask keeps those from hiding the
                                     // Directory bit.
@@ -453,7 +450,7 @@ namespace RetroUIStart.Helpers {
                                             {
                                                 if (extractor.IconCount == 0)
                                                 {
-                                                    myreturn = NoIconFound(tstLnkColl);
+                                                    myreturn = NoIconFound(targetPath);
                                                     return myreturn;
                                                 }
 
@@ -481,19 +478,19 @@ namespace RetroUIStart.Helpers {
                                                     return myreturn;
                                                 }
                                             }
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                         catch (System.ComponentModel.Win32Exception Win32Err)
                                         {
-                                            if (System.IO.File.Exists(tstLnkColl))
+                                            if (System.IO.File.Exists(targetPath))
                                             {
-                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                                 return myreturn;
                                             }
                                             else
                                             {
-                                                System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                                System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                                 return myreturn;
                                             }
                                         }
@@ -502,14 +499,14 @@ namespace RetroUIStart.Helpers {
                                     {
                                         // Existing non-folder targets, such as documents, get
                                         // their shell-associated icon.
-                                        if (System.IO.File.Exists(tstLnkColl))
+                                        if (System.IO.File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                             return myreturn;
                                         }
                                         else
                                         {
-                                            System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                            System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                     }
@@ -518,14 +515,14 @@ namespace RetroUIStart.Helpers {
                                 {
                                     // Reached when the target exists neither as a file nor as a
                                     // folder, so the generic icon follows.
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
@@ -769,8 +766,7 @@ namespace RetroUIStart.Helpers {
             }
             // Only the picture case's break reaches this line, when the picture file is missing.
             // Every other case returns on all of its paths.
-            System.Drawing.Icon myreturn2 = NoIconFound(myfilename);
-            return myreturn2;
+            return NoIconFound(myfilename);
         }
 
         /// <summary>
@@ -983,41 +979,39 @@ namespace RetroUIStart.Helpers {
                     case ".lnk":
                         if (File.Exists(myfilename))
                         {
-                            ShellShortcut linkColl = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
-                            string tstLnkColl = linkColl.Path;
+                            ShellShortcut shortcut = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
+                            string targetPath = shortcut.Path;
                             // Empty or null targets give an empty or null extension and fall
                             // through every later test to NoIconFound.
-                            string fileExtensionTwo = Path.GetExtension(tstLnkColl);//guard clause
-                            if (fileExtensionTwo != null && fileExtensionTwo.ToLower() == ".exe")
+                            string targetExtension = Path.GetExtension(targetPath);//guard clause
+                            if (targetExtension != null && targetExtension.ToLower() == ".exe")
                             {
                                 try
                                 {
                                     System.Drawing.Icon myreturn = null;
-                                    string filenamenoExt = Path.GetFileNameWithoutExtension(tstLnkColl); //guard clause
+                                    string targetName = Path.GetFileNameWithoutExtension(targetPath); //guard clause
                                     // Same "_" and "MP_" prefix rule as Get16xIcon: such targets
                                     // get their associated icon and never reach the size loops, so
                                     // this getter's 32-pixel preference does not apply to them.
-                                    if (filenamenoExt != null && (filenamenoExt.StartsWith("_") || filenamenoExt.StartsWith("MP_")))
+                                    if (targetName != null && (targetName.StartsWith("_") || targetName.StartsWith("MP_")))
                                     {
-                                        if (File.Exists(tstLnkColl))
+                                        if (File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
-                                            return myreturnTwo;
+                                            return System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         }
                                         else
                                         {
                                             // The .lnk path is passed here, so if shell32 fails,
                                             // the shortcut file's own associated icon is used;
                                             // elsewhere in this case the target path is passed.
-                                            System.Drawing.Icon myreturnTwo = NoIconFound(myfilename);
-                                            return myreturnTwo;
+                                            return NoIconFound(myfilename);
                                         }
                                     }                                  
-                                    using (IconExtractor extractor = new IconExtractor(tstLnkColl))
+                                    using (IconExtractor extractor = new IconExtractor(targetPath))
                                     {
                                         if (extractor.IconCount == 0)
                                         {
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
 
@@ -1039,7 +1033,7 @@ namespace RetroUIStart.Helpers {
                                     System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
                                     if (myIcons == null)
                                     {
-                                        myreturn = NoIconFound(tstLnkColl);
+                                        myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
 
@@ -1058,52 +1052,51 @@ namespace RetroUIStart.Helpers {
                                             return myreturn;
                                         }
                                     }
-                                    myreturn = NoIconFound(tstLnkColl);
+                                    myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                                 catch (System.ComponentModel.Win32Exception Win32Err)
                                 {
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
                                 catch (System.BadImageFormatException BadImg)
                                 {
                                     //This is usually:  Error converting 0x2 (2)
-                                    System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                    System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                             }
                             else
                             {
-                                string fileExtensionThree = Path.GetExtension(tstLnkColl);//guard clause
-                                if (fileExtensionThree != null && (fileExtensionThree.ToLower() == ".jpg" || fileExtensionThree.ToLower() == ".png" || fileExtensionThree.ToLower() == ".gif" || fileExtensionThree.ToLower() == ".bmp"))
+                                if (targetExtension != null && (targetExtension.ToLower() == ".jpg" || targetExtension.ToLower() == ".png" || targetExtension.ToLower() == ".gif" || targetExtension.ToLower() == ".bmp"))
                                 {
-                                    if (File.Exists(tstLnkColl))
+                                    if (File.Exists(targetPath))
                                     {
-                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(targetPath);
                                         System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
-                                else if (File.Exists(tstLnkColl) || System.IO.Directory.Exists(tstLnkColl))
+                                else if (File.Exists(targetPath) || System.IO.Directory.Exists(targetPath))
                                 {
                                     // The target was just checked to exist as a file or folder.
                                     // Without that check, GetAttributes would throw for a dangling
                                     // shortcut.
-                                    FileAttributes attr = File.GetAttributes(tstLnkColl);
+                                    FileAttributes attr = File.GetAttributes(targetPath);
                                     if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
                                     { //this checks to see if it's a directory
 
@@ -1114,7 +1107,7 @@ namespace RetroUIStart.Helpers {
                                             {
                                                 if (extractor.IconCount == 0)
                                                 {
-                                                    myreturn = NoIconFound(tstLnkColl);
+                                                    myreturn = NoIconFound(targetPath);
                                                     return myreturn;
                                                 }
 
@@ -1147,47 +1140,47 @@ namespace RetroUIStart.Helpers {
                                                     return myreturn;
                                                 }
                                             }
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                         catch (System.ComponentModel.Win32Exception Win32Err)
                                         {
-                                            if (System.IO.File.Exists(tstLnkColl))
+                                            if (System.IO.File.Exists(targetPath))
                                             {
-                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                                 return myreturn;
                                             }
                                             else
                                             {
-                                                System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                                System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                                 return myreturn;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if (System.IO.File.Exists(tstLnkColl))
+                                        if (System.IO.File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                             return myreturn;
                                         }
                                         else
                                         {
-                                            System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                            System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
@@ -1440,8 +1433,7 @@ namespace RetroUIStart.Helpers {
             }
             // Reached only through the break in the picture case, that is, a .bmp, .gif, .png or
             // .jpg name with no file behind it.
-            System.Drawing.Icon myreturn2 = NoIconFound(myfilename);
-            return myreturn2;
+            return NoIconFound(myfilename);
         }
 
 
@@ -1706,41 +1698,39 @@ namespace RetroUIStart.Helpers {
                     case ".lnk":
                         if (File.Exists(myfilename))
                         {
-                            ShellShortcut linkColl = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
-                            string tstLnkColl = linkColl.Path;
+                            ShellShortcut shortcut = new ShellShortcut(myfilename);   //Testing to see if shortcuts can be resolved this way.
+                            string targetPath = shortcut.Path;
                             // A shortcut with no resolvable target still returns the generic icon
                             // by falling through the checks below.
-                            string fileExtensionTwo = Path.GetExtension(tstLnkColl);//guard clause
-                            if (fileExtensionTwo != null && fileExtensionTwo.ToLower() == ".exe")
+                            string targetExtension = Path.GetExtension(targetPath);//guard clause
+                            if (targetExtension != null && targetExtension.ToLower() == ".exe")
                             {
                                 try
                                 {
                                     System.Drawing.Icon myreturn = null;
-                                    string filenamenoExt = Path.GetFileNameWithoutExtension(tstLnkColl); //guard clause
+                                    string targetName = Path.GetFileNameWithoutExtension(targetPath); //guard clause
                                     // Prefix rule again. These targets get the shell's associated
                                     // icon, so the 256-down size preference below is not applied
                                     // to them.
-                                    if (filenamenoExt != null && (filenamenoExt.StartsWith("_") || filenamenoExt.StartsWith("MP_")))
+                                    if (targetName != null && (targetName.StartsWith("_") || targetName.StartsWith("MP_")))
                                     {
-                                        if (File.Exists(tstLnkColl))
+                                        if (File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
-                                            return myreturnTwo;
+                                            return System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         }
                                         else
                                         {
                                             // The shortcut path rather than the target goes to
                                             // NoIconFound here. Its final fallback can then still
                                             // find an existing file, since the target is missing.
-                                            System.Drawing.Icon myreturnTwo = NoIconFound(myfilename);
-                                            return myreturnTwo;
+                                            return NoIconFound(myfilename);
                                         }
                                     }                                    
-                                    using (IconExtractor extractor = new IconExtractor(tstLnkColl))
+                                    using (IconExtractor extractor = new IconExtractor(targetPath))
                                     {
                                         if (extractor.IconCount == 0)
                                         {
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
 
@@ -1762,7 +1752,7 @@ namespace RetroUIStart.Helpers {
                                     System.Drawing.Icon[] myIcons = IconExtractor.SplitIcon(myreturn);
                                     if (myIcons == null)
                                     {
-                                        myreturn = NoIconFound(tstLnkColl);
+                                        myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
 
@@ -1806,51 +1796,50 @@ namespace RetroUIStart.Helpers {
                                             return myreturn;
                                         }
                                     }
-                                    myreturn = NoIconFound(tstLnkColl);
+                                    myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                                 catch (System.ComponentModel.Win32Exception Win32Err)
                                 {
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
                                 catch (System.BadImageFormatException BadImg)
                                 {
                                     //This is usually:  Error converting 0x2 (2)
-                                    System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                    System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                     return myreturn;
                                 }
                             }
                             else
                             {
-                                string fileExtensionThree = Path.GetExtension(tstLnkColl);//guard clause
-                                if (fileExtensionThree != null && (fileExtensionThree.ToLower() == ".jpg" || fileExtensionThree.ToLower() == ".png" || fileExtensionThree.ToLower() == ".gif" || fileExtensionThree.ToLower() == ".bmp"))
+                                if (targetExtension != null && (targetExtension.ToLower() == ".jpg" || targetExtension.ToLower() == ".png" || targetExtension.ToLower() == ".gif" || targetExtension.ToLower() == ".bmp"))
                                 {   //Not sure this case would ever occur
-                                    if (File.Exists(tstLnkColl))
+                                    if (File.Exists(targetPath))
                                     {
-                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(tstLnkColl);
+                                        using System.Drawing.Image picture = System.Drawing.Image.FromFile(targetPath);
                                         System.Drawing.Icon myreturn = MakeIcon(picture, 256, true);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
-                                else if (File.Exists(tstLnkColl) || System.IO.Directory.Exists(tstLnkColl))
+                                else if (File.Exists(targetPath) || System.IO.Directory.Exists(targetPath))
                                 {
                                     // GetAttributes needs the existence test above. A shortcut
                                     // whose target was deleted would otherwise throw here.
-                                    FileAttributes attr = File.GetAttributes(tstLnkColl);
+                                    FileAttributes attr = File.GetAttributes(targetPath);
                                     if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
                                     { //this checks to see if it's a directory
 
@@ -1861,7 +1850,7 @@ namespace RetroUIStart.Helpers {
                                             {
                                                 if (extractor.IconCount == 0)
                                                 {
-                                                    myreturn = NoIconFound(tstLnkColl);
+                                                    myreturn = NoIconFound(targetPath);
                                                     return myreturn;
                                                 }
 
@@ -1919,47 +1908,47 @@ namespace RetroUIStart.Helpers {
                                                     return myreturn;
                                                 }
                                             }
-                                            myreturn = NoIconFound(tstLnkColl);
+                                            myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                         catch (System.ComponentModel.Win32Exception Win32Err)
                                         {
-                                            if (System.IO.File.Exists(tstLnkColl))
+                                            if (System.IO.File.Exists(targetPath))
                                             {
-                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                                System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                                 return myreturn;
                                             }
                                             else
                                             {
-                                                System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                                System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                                 return myreturn;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if (System.IO.File.Exists(tstLnkColl))
+                                        if (System.IO.File.Exists(targetPath))
                                         {
-                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                            System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                             return myreturn;
                                         }
                                         else
                                         {
-                                            System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                            System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                             return myreturn;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (System.IO.File.Exists(tstLnkColl))
+                                    if (System.IO.File.Exists(targetPath))
                                     {
-                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(tstLnkColl);
+                                        System.Drawing.Icon myreturn = System.Drawing.Icon.ExtractAssociatedIcon(targetPath);
                                         return myreturn;
                                     }
                                     else
                                     {
-                                        System.Drawing.Icon myreturn = NoIconFound(tstLnkColl);
+                                        System.Drawing.Icon myreturn = NoIconFound(targetPath);
                                         return myreturn;
                                     }
                                 }
@@ -2281,8 +2270,7 @@ namespace RetroUIStart.Helpers {
                 return null;
             }
             // As in the other getters, only a missing picture file gets here, by way of break.
-            System.Drawing.Icon myreturn2 = NoIconFound(myfilename);
-            return myreturn2;
+            return NoIconFound(myfilename);
         }
 
         /// <summary>
@@ -2304,8 +2292,7 @@ namespace RetroUIStart.Helpers {
                     {
                         if (System.IO.File.Exists(myname))
                         {
-                            System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(myname);
-                            return myreturnTwo;
+                            return System.Drawing.Icon.ExtractAssociatedIcon(myname);
                         }
                         else
                         {
@@ -2322,8 +2309,7 @@ namespace RetroUIStart.Helpers {
                     {
                         if (System.IO.File.Exists(myname))
                         {
-                            System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(myname);
-                            return myreturnTwo;
+                            return System.Drawing.Icon.ExtractAssociatedIcon(myname);
                         }
                         else
                         {
@@ -2332,23 +2318,22 @@ namespace RetroUIStart.Helpers {
                     }
                 }
                 //Those of us not doing this the hard way want something easy to work with
-                System.Drawing.Icon[] tstColl = IconExtractor.SplitIcon(myreturn);
+                System.Drawing.Icon[] frames = IconExtractor.SplitIcon(myreturn);
                 // Sizes are filtered with Where here, so each size is searched across the whole
                 // split result, 32 pixels before 16.
-                foreach (System.Drawing.Icon iTstColl in tstColl.Where(i => i.Width == 32 && IconHarvester.GetIconBitDepth(i) == 32))
+                foreach (System.Drawing.Icon frame in frames.Where(i => i.Width == 32 && IconHarvester.GetIconBitDepth(i) == 32))
                 {
-                    return iTstColl;
+                    return frame;
                 }
-                foreach (System.Drawing.Icon iTstColl in tstColl.Where(i => i.Width == 16 && IconHarvester.GetIconBitDepth(i) == 32))
+                foreach (System.Drawing.Icon frame in frames.Where(i => i.Width == 16 && IconHarvester.GetIconBitDepth(i) == 32))
                 {
-                    return iTstColl;
+                    return frame;
                 }
                 // Neither size exists at 32 bpp in the shell32 icon. Fall back to myname's
                 // associated icon, or null.
                 if (System.IO.File.Exists(myname))
                 {
-                    System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(myname);
-                    return myreturnTwo;
+                    return System.Drawing.Icon.ExtractAssociatedIcon(myname);
                 }
                 else
                 {
@@ -2361,8 +2346,7 @@ namespace RetroUIStart.Helpers {
                 // SplitIcon, uses the same fallback: associated icon or null.
                 if (System.IO.File.Exists(myname))
                 {
-                    System.Drawing.Icon myreturnTwo = System.Drawing.Icon.ExtractAssociatedIcon(myname);
-                    return myreturnTwo;
+                    return System.Drawing.Icon.ExtractAssociatedIcon(myname);
                 }
                 else
                 {
