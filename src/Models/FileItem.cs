@@ -32,8 +32,7 @@ namespace RetroUIStart.Models
         /// </summary>
         public override ObservableCollection<INavTreeItem> GetMyChildren()
         {
-            var kids = new ObservableCollection<INavTreeItem>();
-            return kids;
+            return new ObservableCollection<INavTreeItem>();
         }
 
 

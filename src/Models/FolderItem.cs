@@ -17,7 +17,7 @@ namespace RetroUIStart.Models
         /// <summary>
         /// Reads as empty when unset; the code checks _sp for null to tell "no second path" apart.
         /// </summary>
-        public string SecondayPath { get { return _sp ?? ""; } set { _sp = value; } }
+        public string SecondaryPath { get { return _sp ?? ""; } set { _sp = value; } }
 
         public override ImageSource GetMyIcon()
         {
@@ -42,43 +42,43 @@ namespace RetroUIStart.Models
                     return new ObservableCollection<INavTreeItem>(folderItems);
                 }
                 // add folders
-                foreach (var directories in folder.GetDirectories())
+                foreach (var directory in folder.GetDirectories())
                 {
                     INavTreeItem item = new FolderItem
                     {
-                        FullPathName = directories.FullName,
-                        FriendlyName = directories.Name,
+                        FullPathName = directory.FullName,
+                        FriendlyName = directory.Name,
                         IncludeFileChildren = IncludeFileChildren
                     };
                     folderItems.Add(item);
                     // Entries from the primary folder cannot collide, since one directory cannot
                     // hold two entries with the same name.
-                    namelist.Add(directories.Name, index++);
+                    namelist.Add(directory.Name, index++);
                 }
 
                 //fix for users folder system.
                 if (_sp != null)
                 {
-                    var folder2 = new DirectoryInfo(SecondayPath);
+                    var folder2 = new DirectoryInfo(SecondaryPath);
                     if (folder2.Exists)
                     {
-                        foreach (var directories in folder2.GetDirectories())
+                        foreach (var directory in folder2.GetDirectories())
                         {
-                            if (namelist.ContainsKey(directories.Name))
+                            if (namelist.ContainsKey(directory.Name))
                             {
-                                var f = (FolderItem)folderItems[(int)namelist[directories.Name]];
-                                f.SecondayPath = directories.FullName;
+                                var f = (FolderItem)folderItems[(int)namelist[directory.Name]];
+                                f.SecondaryPath = directory.FullName;
                             }
                             else
                             {
                                 INavTreeItem item = new FolderItem
                                 {
-                                    FullPathName = directories.FullName,
-                                    FriendlyName = directories.Name,
+                                    FullPathName = directory.FullName,
+                                    FriendlyName = directory.Name,
                                     IncludeFileChildren = IncludeFileChildren
                                 };                            
                                 folderItems.Add(item);                            
-                                namelist.Add(directories.Name, index++);
+                                namelist.Add(directory.Name, index++);
                             }
                         }
                     }
@@ -105,9 +105,9 @@ namespace RetroUIStart.Models
 
                     //fix for users folder system.
                     // ReSharper disable once InvertIf
-                    if (_sp != null && Directory.Exists(SecondayPath))
+                    if (_sp != null && Directory.Exists(SecondaryPath))
                     {
-                        var secpath = new DirectoryInfo(SecondayPath);
+                        var secpath = new DirectoryInfo(SecondaryPath);
                         var files2 = secpath.GetFiles();
                         // only add files that do not match directory names
                         foreach (var file in files2)

@@ -14,8 +14,7 @@ namespace RetroUIStart.Models
 
         public static bool IsFolder(string path)
         {
-            var b = Directory.Exists(path);
-            return b;
+            return Directory.Exists(path);
         }
 
         public static bool IsDrive(string path)
@@ -40,8 +39,7 @@ namespace RetroUIStart.Models
             {
                 // Lower-cased so ".LNK" and ".lnk" both count as shortcuts.
                 ext = ext.ToLower();
-                var b = ext == ".lnk";
-                return b;
+                return ext == ".lnk";
             }
             return false;
         }
@@ -51,8 +49,7 @@ namespace RetroUIStart.Models
             if (IsLink(path))
             {
                 var shortcut = new ShellShortcut(path);
-                var target = shortcut.Path;
-                return target;
+                return shortcut.Path;
             }
             // Paths that are not shortcuts come back unchanged.
             return path;
@@ -69,8 +66,7 @@ namespace RetroUIStart.Models
             }
             // Cuts the last segment and its backslash, e.g. "C:\a\b" (length 6, last part 1):
             // Remove(6 - 3 + 1 = 4) gives "C:\a".
-            var nPath = path.Remove(path.Length - (2 + subs[subs.Length - 1].Length) + 1);
-            return nPath;
+            return path.Remove(path.Length - (2 + subs[subs.Length - 1].Length) + 1);
         }
     }
 }

@@ -208,26 +208,26 @@ namespace RetroUIStart.Models
             //user folders first, then admin ones.
             foreach (var programs in pFolders.Where(programs => programs.Exists))
             {
-                foreach (var directories in programs.GetDirectories())
+                foreach (var directory in programs.GetDirectories())
                 {
                     // A folder name found in both Programs trees becomes a single node; the later
-                    // directory is kept as its SecondayPath, and that node merges both when
+                    // directory is kept as its SecondaryPath, and that node merges both when
                     // expanded.
-                    if (namelist.ContainsKey(directories.Name))
+                    if (namelist.ContainsKey(directory.Name))
                     {
-                        var folder = (FolderItem)folderItems[(int)namelist[directories.Name]];
-                        folder.SecondayPath = directories.FullName;
+                        var folder = (FolderItem)folderItems[(int)namelist[directory.Name]];
+                        folder.SecondaryPath = directory.FullName;
                     }
                     else
                     {
                         INavTreeItem item = new FolderItem
                         {
-                            FullPathName = directories.FullName,
-                            FriendlyName = directories.Name,
+                            FullPathName = directory.FullName,
+                            FriendlyName = directory.Name,
                             IncludeFileChildren = IncludeFileChildren
                         };
                         folderItems.Add(item);
-                        namelist.Add(directories.Name, index++);
+                        namelist.Add(directory.Name, index++);
                     } // else
                 }
                 // only do this concerning files on 

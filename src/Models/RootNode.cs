@@ -11,9 +11,8 @@ namespace RetroUIStart.Models
         public override ImageSource GetMyIcon()
         {
             // Always returns null, so MyIcon calls this again on every read.
-            ImageSource image = null;
             MIcon = null;
-            return image;
+            return null;
         }
 
         public override ObservableCollection<INavTreeItem> GetMyChildren()
