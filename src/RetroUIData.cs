@@ -536,35 +536,35 @@ namespace RetroUIStart
             OnPropertyChanged(new PropertyChangedEventArgs(p));
         }
 
-        public void ReorderPinnedButtons(int button, int buttonLocationTask)
+        public void ReorderPinnedButtons(int oldIndex, int newIndex)
         {
             // A negative source index is clamped to 0. The target index is not clamped, and
             // ObservableCollection.Move throws ArgumentOutOfRangeException for an index outside
             // the list.
-            _mPbuttons.Move(button < 0 ? 0 : button, buttonLocationTask);
+            _mPbuttons.Move(oldIndex < 0 ? 0 : oldIndex, newIndex);
         }
 
         public PinnedButton FindPinnedButtonByName(string name)
         {
             // Returns the first button whose Title matches exactly, or null when none does.
-            return _mPbuttons.FirstOrDefault(sg => sg.Title == name);
+            return _mPbuttons.FirstOrDefault(pb => pb.Title == name);
         }
 
         public PinnedButton FindPinnedButtonByAction(string action)
         {
-            foreach (var sg in _mPbuttons)
+            foreach (var pb in _mPbuttons)
             {
                 // Expanding writes the result back into the button's Action, so after one lookup
                 // the stored action holds the expanded path. Action must not be null here.
-                if (sg.Action.Contains("%"))
+                if (pb.Action.Contains("%"))
                 {
-                    sg.Action = Environment.ExpandEnvironmentVariables(sg.Action);
+                    pb.Action = Environment.ExpandEnvironmentVariables(pb.Action);
                 }
                 // The comparison is ordinal and case-sensitive, so the caller must pass an already
                 // expanded action.
-                if (sg.Action == action)
+                if (pb.Action == action)
                 {
-                    return sg;
+                    return pb;
                 }
             }
 
@@ -593,9 +593,9 @@ namespace RetroUIStart
         { // This gets pinned buttons
             // The buttons keep the order of the sequence they are given, and that order is what
             // ReorderPinnedButtons then moves within.
-            foreach (var sg in pbuttons)
+            foreach (var pb in pbuttons)
             {
-                _mPbuttons.Add(sg);
+                _mPbuttons.Add(pb);
             }
         }
 
@@ -606,21 +606,21 @@ namespace RetroUIStart
             var librarySearch = Helpers.FileEnumerator.GetFiles(PathEnumerator.GetLibrariesDir());
             var libraryFilesList = (
                 from f in librarySearch
-                let mydir = new FileInfo(f)
+                let file = new FileInfo(f)
                 where
-                    (mydir.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0 &&
-                    mydir.Extension == ".library-ms"
+                    (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0 &&
+                    file.Extension == ".library-ms"
                 select
                     new LibraryFolder
                     {
-                        Name = FileHelper.TrimExtension(mydir.Name),
-                        Path = mydir.FullName
+                        Name = FileHelper.TrimExtension(file.Name),
+                        Path = file.FullName
                     }).ToList();
             // Items are added one at a time so each addition raises CollectionChanged on the bound
             // collection. Nothing is cleared first, so a second call adds duplicates.
-            foreach(var pr in libraryFilesList)
+            foreach(var folder in libraryFilesList)
             {
-                _mLibfolders.Add(pr);
+                _mLibfolders.Add(folder);
             }
         }
         public void GetLocalDrives()
@@ -640,9 +640,9 @@ namespace RetroUIStart
                         DriveTypeID = GetDriveTypeID(d.DriveType.ToString())
                     }).ToList();
             // As with the library folders, a second call appends the drives again.
-            foreach (var pr in localDrivesList)
+            foreach (var drive in localDrivesList)
             {
-                _mLocaldrives.Add(pr);
+                _mLocaldrives.Add(drive);
             }
         }
     }
