@@ -31,9 +31,9 @@ public class NavTreeVm : ViewModelBase
         }
         RootChildren.Clear();
 
-        foreach (var mitiem in rootFolder.Children)
+        foreach (var item in rootFolder.Children)
         {
-            RootChildren.Add(mitiem);
+            RootChildren.Add(item);
         }
     }
 
@@ -96,9 +96,9 @@ public class NavTreeVm : ViewModelBase
             TreeName = rootFolder.FriendlyName;
         }
 
-        foreach (var mitiem in rootFolder.Children)
+        foreach (var item in rootFolder.Children)
         {
-            RootChildren.Add(mitiem);
+            RootChildren.Add(item);
         }
 
         // The expansion is re-applied to the freshly built root, so folders open before the

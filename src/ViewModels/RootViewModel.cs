@@ -46,13 +46,13 @@ public class RootViewModel : ViewModelBase
         {
             // A pin whose action matches a local drive path gets the drive type icon; all other
             // pins are told apart by the prefix of their action.
-            var ldcp = Mydata.FindLocalDriveByPath(pb.Action);
-            if (ldcp != null)
+            var ldrive = Mydata.FindLocalDriveByPath(pb.Action);
+            if (ldrive != null)
             {
                 TabletViewApps.Buttons.Add(new PinnedButtonViewModel(pb, Mydata)
                 {
                     Name = pb.Title,
-                    ISource = IconHelper.GetIcon(ldcp.DriveTypeID),
+                    ISource = IconHelper.GetIcon(ldrive.DriveTypeID),
                     Action = pb.Action
                 });
             }
@@ -265,7 +265,7 @@ public class RootViewModel : ViewModelBase
         AddComputerDrives();
     }
 
-    public void RefreshLibrarires()
+    public void RefreshLibraries()
     {
         Mydata.LibraryFolders.Clear();
         Libraries.Folders.Clear();
