@@ -156,7 +156,7 @@ namespace RetroUIStart.Views
             var items = new List<NavItemView>();
             var counter = 0;
             // Type 1 is a file or shortcut, which has no children; type 0 is a folder.
-            if (TypeOf == 1) return items;
+            if (TypeOf == (int)NavItemViewType.File) return items;
             try
             {
                 NavItemView niv;
@@ -167,7 +167,7 @@ namespace RetroUIStart.Views
                 {
                     niv = new NavItemView(d.Name,
                             new BitmapImage(new Uri(@"Resources\Folder.png", UriKind.RelativeOrAbsolute)),
-                            d.FullName, 0, AmIPinned(d.FullName)) { MyParent = this };
+                            d.FullName, (int)NavItemViewType.Folder, AmIPinned(d.FullName)) { MyParent = this };
                     items.Add(niv);
                     myhash.Add(d.Name, counter++);
                 }
@@ -192,7 +192,7 @@ namespace RetroUIStart.Views
                             }
                             niv = new NavItemView(d.Name,
                                 new BitmapImage(new Uri(@"Resources\Folder.png", UriKind.RelativeOrAbsolute)),
-                                d.FullName, 0, AmIPinned(d.FullName)) { MyParent = this };
+                                d.FullName, (int)NavItemViewType.Folder, AmIPinned(d.FullName)) { MyParent = this };
                             items.Add(niv);
                             myhash.Add(d.Name, counter++);
                         }
@@ -208,7 +208,7 @@ namespace RetroUIStart.Views
                 foreach (var file in di.GetFiles().Where(file => (file.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0))
                 {
                     niv = new NavItemView(FileHelper.TrimExtension(file.Name), IconHelper.GetIcon(file.FullName, 32),
-                           file.FullName, 1, AmIPinned(file.FullName)) { MyParent = this };
+                           file.FullName, (int)NavItemViewType.File, AmIPinned(file.FullName)) { MyParent = this };
                     files.Add(niv);
                     myhash.Add(file.Name, counter++);
                 }
@@ -224,7 +224,7 @@ namespace RetroUIStart.Views
                         // copy wins.
                         if (myhash.ContainsKey(file.Name)) continue;
                         niv = new NavItemView(FileHelper.TrimExtension(file.Name),
-                            IconHelper.GetIcon(file.FullName, 32), file.FullName, 1,
+                            IconHelper.GetIcon(file.FullName, 32), file.FullName, (int)NavItemViewType.File,
                             AmIPinned(file.FullName)) { MyParent = this };
                         files.Add(niv);
                         myhash.Add(file.Name, counter++);
@@ -269,7 +269,7 @@ namespace RetroUIStart.Views
 
         private void lvBorder_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (TypeOf == 0)
+            if (TypeOf == (int)NavItemViewType.Folder)
             {
                 var mainWindow = (MainWindow)Window.GetWindow(this);
                 if (mainWindow != null && mainWindow.mymodernview != null)

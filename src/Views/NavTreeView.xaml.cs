@@ -33,21 +33,21 @@ namespace RetroUIStart.Views
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            var bBox = (Button)sender;
+            var button = (Button)sender;
 
             //handle folder clicks
-            if (System.IO.Directory.Exists((string)bBox.CommandParameter))
+            if (System.IO.Directory.Exists((string)button.CommandParameter))
             {
                 // Relies on the template placing the Button directly in the Expander header.
-                var parentTreeExpander = (Expander)bBox.Parent;
+                var parentTreeExpander = (Expander)button.Parent;
                 parentTreeExpander.IsExpanded = !parentTreeExpander.IsExpanded;
                 return;
             }
 
             //handles file clicks or control clicks
-            if (System.IO.File.Exists((string)bBox.CommandParameter) || ((string)bBox.CommandParameter).StartsWith("metroID:"))
+            if (System.IO.File.Exists((string)button.CommandParameter) || ((string)button.CommandParameter).StartsWith("metroID:"))
             {
-                AppLauncher.LaunchApp((String)bBox.CommandParameter);
+                AppLauncher.LaunchApp((String)button.CommandParameter);
 
                 //Always hide the Start Menu after launching an app
                 var mw = (MainWindow)Window.GetWindow(this);

@@ -17,7 +17,7 @@ namespace RetroUIStart.Views
 
             // The root location is built once and reused by Home and ResetView, so returning home
             // shows this same "Programs" item rather than a new one.
-            _rootLocation = new RootNavItemView("Programs", null, "", 0, false);
+            _rootLocation = new RootNavItemView("Programs", null, "", (int)NavItemViewType.Folder, false);
             LoadView(_rootLocation);
             Mynavigator.CurrentLocation = _rootLocation;
         }
@@ -53,10 +53,10 @@ namespace RetroUIStart.Views
 
             foreach (NavItemView button in subDirs)
             {
-                // ItemCollection.Add is wrapped in NameDelegate so it can be passed to
+                // ItemCollection.Add is wrapped in AddItemDelegate so it can be passed to
                 // Dispatcher.Invoke with the child as its one argument; each child gets its own
                 // dispatcher call.
-                NameDelegate action = btnGrid.Items.Add;
+                AddItemDelegate action = btnGrid.Items.Add;
                 btnGrid.Dispatcher.Invoke(action, new object[] {button});
             }
         }
@@ -90,6 +90,6 @@ namespace RetroUIStart.Views
         /// <summary>
         /// Matches ItemCollection.Add, which takes the item and returns its index.
         /// </summary>
-        private delegate int NameDelegate(NavItemView b);
+        private delegate int AddItemDelegate(NavItemView b);
     }
 }

@@ -120,7 +120,7 @@ namespace RetroUIStart.Views
 						using var package = activatableClasses.OpenSubKey("Package");
 						// Maps each AppUserModelId to its package key name; the first package seen
 						// for an id wins.
-						var unsprt = new Dictionary<string, string>();
+						var appsFound = new Dictionary<string, string>();
 						if (package != null)
 						{
 							RegistryKey curkey;
@@ -139,9 +139,9 @@ namespace RetroUIStart.Views
 												if ((curkey != null) && (curkey.GetValueNames().Contains("AppUserModelId")))
 												{
 													var fullaumid = curkey.GetValue("AppUserModelId").ToString();
-													if (!unsprt.ContainsKey(fullaumid))
+													if (!appsFound.ContainsKey(fullaumid))
 													{
-														unsprt.Add(fullaumid, appxName);
+														appsFound.Add(fullaumid, appxName);
 													}
 												}
 												curkey?.Close();
@@ -155,7 +155,7 @@ namespace RetroUIStart.Views
 						XElement XMLapplookup = XElement.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream("RetroUIStart.Resources.Win8AppLookup.xml"));
 						var xmllookupns = XMLapplookup.GetDefaultNamespace();
 						var metroapps = new List<NavItemView>();
-						foreach (var fullaumid in unsprt.Keys)
+						foreach (var fullaumid in appsFound.Keys)
 						{
 							string background = "";
 							// The id reads "family!appId"; the part before '!' picks the package,
@@ -166,8 +166,8 @@ namespace RetroUIStart.Views
 							{
 								continue;
 							}
-							var fileset = app.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
-							using var manifest = fileset.OpenStreamForReadAsync().Result;
+							var manifestFile = app.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
+							using var manifest = manifestFile.OpenStreamForReadAsync().Result;
 							var localxmlroot = XElement.Load(manifest);
 
 							XNamespace localxmlns = localxmlroot.GetDefaultNamespace();

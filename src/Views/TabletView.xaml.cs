@@ -42,13 +42,13 @@ namespace RetroUIStart.Views
         {
             if (App.rvm.EditMode == true)
             {
-                ObservableCollection<PinnedButtonViewModel> collectionView = App.rvm.TabletViewApps.Buttons;
-                ReorderListBox test = (ReorderListBox)(e.OriginalSource);
-                PinnedButtonViewModel replaceditem = (PinnedButtonViewModel)test.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
-                PinnedButtonViewModel itemtobereplaced = (PinnedButtonViewModel)test.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
-                int replacedindex = collectionView.IndexOf(replaceditem);
-                int itemindex = collectionView.IndexOf(itemtobereplaced);
-                collectionView.Move(replacedindex, itemindex);
+                ObservableCollection<PinnedButtonViewModel> buttons = App.rvm.TabletViewApps.Buttons;
+                ReorderListBox listBox = (ReorderListBox)e.OriginalSource;
+                PinnedButtonViewModel replaceditem = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
+                PinnedButtonViewModel itemtobereplaced = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
+                int replacedindex = buttons.IndexOf(replaceditem);
+                int itemindex = buttons.IndexOf(itemtobereplaced);
+                buttons.Move(replacedindex, itemindex);
                 App.rvm.MoveTVButton();
             }
         }

@@ -54,11 +54,8 @@ namespace RetroUIStart.Views
 
                 var lb = (ReorderListBox) e.OriginalSource;
 
-                var i = lb.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
-                var j = lb.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
-
-                var itemMoved = (PinnedButtonViewModel) i;
-                var itemReplaced = (PinnedButtonViewModel) j;
+                var itemMoved = (PinnedButtonViewModel)lb.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
+                var itemReplaced = (PinnedButtonViewModel)lb.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
 
                 int index = tvApps.IndexOf(itemMoved);
                 // The target index is the slot of the item dropped onto, so Move shifts the moved

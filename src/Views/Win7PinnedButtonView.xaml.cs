@@ -158,7 +158,7 @@ namespace RetroUIStart.Views
             mi_ofl.Header = App.languages.CurrentLanguage["OPENFILELOCATION"];
             eem.Header = App.languages.CurrentLanguage["ENABLEEDITMODE"];
             dem.Header = App.languages.CurrentLanguage["DISABLEEDITMODE"];
-            mi_rtfm.Header = App.languages.CurrentLanguage["REMOVEFROMLIST"];
+            mi_Remove.Header = App.languages.CurrentLanguage["REMOVEFROMLIST"];
 
             if (!App.Settings.IsLocked)
             {
@@ -171,14 +171,14 @@ namespace RetroUIStart.Views
 
                 mitop.Visibility = Visibility.Visible;
                 mibottom.Visibility = Visibility.Visible;
-                mi_rtfm.Visibility = Visibility.Visible;
+                mi_Remove.Visibility = Visibility.Visible;
             }
             else
             {
                 eem.Visibility = Visibility.Collapsed;
                 mitop.Visibility = Visibility.Collapsed;
                 mibottom.Visibility = Visibility.Collapsed;
-                mi_rtfm.Visibility = Visibility.Collapsed;
+                mi_Remove.Visibility = Visibility.Collapsed;
             }
         }
     }

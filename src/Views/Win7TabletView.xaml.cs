@@ -56,11 +56,8 @@ namespace RetroUIStart.Views
 
                 // Both containers are mapped back to their data items so their positions can be
                 // looked up in the source collection.
-                var i = lb.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
-                var j = lb.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
-
-                var itemMoved = (PinnedButtonViewModel)i;
-                var itemReplaced = (PinnedButtonViewModel)j;
+                var itemMoved = (PinnedButtonViewModel)lb.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
+                var itemReplaced = (PinnedButtonViewModel)lb.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
 
                 // The target index is the slot of the item dropped onto, so Move shifts the moved
                 // item into that position and slides the rest along.
