@@ -48,7 +48,7 @@ namespace RetroUIStart.Helpers
         /// <summary>
         /// Same colour as above, with alpha forced to 255 so the brush is fully opaque.
         /// </summary>
-        public static SolidColorBrush getDWMOpaiqueBGColor()
+        public static SolidColorBrush getDWMOpaqueBGColor()
         {
             DWMCOLORIZATIONPARAMS dp = new DWMCOLORIZATIONPARAMS();
             DwmGetColorizationParameters(ref dp);

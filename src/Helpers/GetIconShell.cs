@@ -83,9 +83,9 @@ namespace RetroUIStart.Helpers
                   Win32.SHGFI_ICON | Win32.SHGFI_LARGEICON);
                 try
                 {
-                    Icon icon16 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+                    Icon icon32 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
                     Win32.DestroyIcon(shinfo.hIcon);
-                    return icon16;
+                    return icon32;
                 }
                 catch
                 {

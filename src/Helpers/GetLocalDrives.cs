@@ -16,12 +16,12 @@ namespace RetroUIStart.Helpers
         public static ObservableCollection<string> LocalDrives()
         {
             ObservableCollection<string> drivesCol = new ObservableCollection<string>();
-            foreach (DriveInfo drives in DriveInfo.GetDrives())
+            foreach (DriveInfo drive in DriveInfo.GetDrives())
             {
                 // Skips drives that are not ready, such as an empty removable drive.
-                if (drives.IsReady)
+                if (drive.IsReady)
                 {
-                    drivesCol.Add(drives.RootDirectory.FullName);
+                    drivesCol.Add(drive.RootDirectory.FullName);
                 }
             }
             return drivesCol;
