@@ -315,19 +315,19 @@ namespace RetroUIStart.Helpers {
           // .Result blocks the calling thread until the Windows Runtime file operation completes.
           var packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
           using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
-          var ns = XElement.Load(manifestStream);
-          var xmlNamespace = ns.GetDefaultNamespace();
-          var properties = ns.Element(xmlNamespace + "Properties");
+          var manifest = XElement.Load(manifestStream);
+          var xmlNamespace = manifest.GetDefaultNamespace();
+          var properties = manifest.Element(xmlNamespace + "Properties");
 
           if (properties != null) {
-            var t = properties.Element(xmlNamespace + "Logo");
-            if (t != null) {
-              var logo = package.InstalledLocation.Path + "\\" + t.Value;
+            var logoElement = properties.Element(xmlNamespace + "Logo");
+            if (logoElement != null) {
+              var logo = package.InstalledLocation.Path + "\\" + logoElement.Value;
 
               {
-                var element2 = properties.Element(xmlNamespace + "DisplayName");
-                if (element2 != null) {
-                  var displayName = element2.Value;
+                var displayNameElement = properties.Element(xmlNamespace + "DisplayName");
+                if (displayNameElement != null) {
+                  var displayName = displayNameElement.Value;
                   try {
                     // Display names that are resource references are swapped for names from the
                     // embedded lookup table, keyed by "RetroUI_" plus the package family name.
@@ -342,13 +342,13 @@ namespace RetroUIStart.Helpers {
                     // The lookup table can mark an app as multi-entry. The logo then comes from
                     // the VisualElements of the Application whose Id matches the part after "!".
                     if (displayName.Contains("retroui-resource")) {
-                      var element3 = ns.Element(xmlNamespace + "Applications");
-                      if (element3 != null) {
-                        var visualElements = from application in element3.Elements(xmlNamespace + "Application")
+                      var applications = manifest.Element(xmlNamespace + "Applications");
+                      if (applications != null) {
+                        var visualElements = from application in applications.Elements(xmlNamespace + "Application")
                                              where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
-                                             select application.Element(xmlNamespace + "VisualElements") into element4
-                                             where element4 != null
-                                             select element4;
+                                             select application.Element(xmlNamespace + "VisualElements") into visualElement
+                                             where visualElement != null
+                                             select visualElement;
 
                         foreach (var visualElement in visualElements)
                           logo = package.InstalledLocation.Path + "\\" + visualElement.Attribute("Logo").Value;
@@ -435,15 +435,15 @@ namespace RetroUIStart.Helpers {
         return new SolidColorBrush(Colors.Black);
       packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
       using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
-      var ns = XElement.Load(manifestStream);
-      var xmlNamespace = ns.GetDefaultNamespace();
+      var manifest = XElement.Load(manifestStream);
+      var xmlNamespace = manifest.GetDefaultNamespace();
 
       if (package != null) {
-        var properties = ns.Element(xmlNamespace + "Properties");
+        var properties = manifest.Element(xmlNamespace + "Properties");
         if (properties != null) {
-          var t = properties.Element(xmlNamespace + "DisplayName");
-          if (t != null) {
-            var displayName = t.Value;
+          var displayNameElement = properties.Element(xmlNamespace + "DisplayName");
+          if (displayNameElement != null) {
+            var displayName = displayNameElement.Value;
             try {
               if (displayName.Contains("ms-resource")) {
                 var friendlyNameCache = XElement.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream("RetroUIStart.Resources.Win8AppLookup.xml"));
@@ -454,13 +454,13 @@ namespace RetroUIStart.Helpers {
               }
 
               if (displayName.Contains("retroui-resource")) {
-                var element = ns.Element(xmlNamespace + "Applications");
-                if (element != null) {
-                  var visualElements = from application in element.Elements(xmlNamespace + "Application")
+                var applications = manifest.Element(xmlNamespace + "Applications");
+                if (applications != null) {
+                  var visualElements = from application in applications.Elements(xmlNamespace + "Application")
                                        where application.Attribute("Id").Value == metroAppId.Split(new[] { '!' }).Last()
-                                       select application.Element(xmlNamespace + "VisualElements") into element1
-                                       where element1 != null
-                                       select element1;
+                                       select application.Element(xmlNamespace + "VisualElements") into visualElement
+                                       where visualElement != null
+                                       select visualElement;
 
 
                   foreach (var visualElement in visualElements)
@@ -479,13 +479,13 @@ namespace RetroUIStart.Helpers {
       // used.
       if (bkgrnd == "") {
         try {
-          var element = ns.Element(xmlNamespace + "Applications");
-          if (element != null) {
-            var application = element.Element(xmlNamespace + "Application");
+          var applications = manifest.Element(xmlNamespace + "Applications");
+          if (applications != null) {
+            var application = applications.Element(xmlNamespace + "Application");
             if (application != null) {
-              var element2 = application.Element(xmlNamespace + "VisualElements");
-              if (element2 != null)
-                bkgrnd = element2.Attribute("BackgroundColor").Value;
+              var visualElement = application.Element(xmlNamespace + "VisualElements");
+              if (visualElement != null)
+                bkgrnd = visualElement.Attribute("BackgroundColor").Value;
             }
           }
         }
@@ -515,21 +515,21 @@ namespace RetroUIStart.Helpers {
       if (package != null) {
         var packageInstallFile = package.InstalledLocation.GetFileAsync("AppxManifest.xml").AsTask().Result;
         using var manifestStream = packageInstallFile.OpenStreamForReadAsync().Result;
-        var ns = XElement.Load(manifestStream);
-        var xmlNamespace = ns.GetDefaultNamespace();
-        var properties = ns.Element(xmlNamespace + "Properties");
+        var manifest = XElement.Load(manifestStream);
+        var xmlNamespace = manifest.GetDefaultNamespace();
+        var properties = manifest.Element(xmlNamespace + "Properties");
 
         if (properties != null) {
-          var element = properties.Element(xmlNamespace + "DisplayName");
-          if (element != null) {
-            var displayName = element.Value;
+          var displayNameElement = properties.Element(xmlNamespace + "DisplayName");
+          if (displayNameElement != null) {
+            var displayName = displayNameElement.Value;
             try {
               if (displayName.Contains("ms-resource")) {
                 var friendlyNameCache = XElement.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream("RetroUIStart.Resources.Win8AppLookup.xml"));
                 var namespaceForWin8FriendlyNames = friendlyNameCache.GetDefaultNamespace();
-                var element2 = friendlyNameCache.Element(namespaceForWin8FriendlyNames + "RetroUI_" + package.Id.FamilyName);
-                if (element2 != null)
-                  displayName = HttpUtility.HtmlDecode(element2.Value);
+                var packageName = friendlyNameCache.Element(namespaceForWin8FriendlyNames + "RetroUI_" + package.Id.FamilyName);
+                if (packageName != null)
+                  displayName = HttpUtility.HtmlDecode(packageName.Value);
               }
               // For multi-entry packages, the lookup element holds one attribute per app, named by
               // the ID after "!".
