@@ -59,10 +59,10 @@ namespace RetroUIStart.Models
                 //fix for users folder system.
                 if (_sp != null)
                 {
-                    var folder2 = new DirectoryInfo(SecondaryPath);
-                    if (folder2.Exists)
+                    var secondaryFolder = new DirectoryInfo(SecondaryPath);
+                    if (secondaryFolder.Exists)
                     {
-                        foreach (var directory in folder2.GetDirectories())
+                        foreach (var directory in secondaryFolder.GetDirectories())
                         {
                             if (namelist.ContainsKey(directory.Name))
                             {
@@ -107,10 +107,10 @@ namespace RetroUIStart.Models
                     // ReSharper disable once InvertIf
                     if (_sp != null && Directory.Exists(SecondaryPath))
                     {
-                        var secpath = new DirectoryInfo(SecondaryPath);
-                        var files2 = secpath.GetFiles();
+                        var secondaryFolder = new DirectoryInfo(SecondaryPath);
+                        var secondaryFiles = secondaryFolder.GetFiles();
                         // only add files that do not match directory names
-                        foreach (var file in files2)
+                        foreach (var file in secondaryFiles)
                         {
                             // Skips hidden or system files and names already taken, so the copy in
                             // the primary folder wins.

@@ -223,9 +223,9 @@ public class RootViewModel : ViewModelBase
         {
             // localdrive picture has already been bound at this point
 
-            var pin2 = FindPinnedButtonByAction(localdrive.Path);
+            var drivePin = FindPinnedButtonByAction(localdrive.Path);
 
-            if (pin2 != null)
+            if (drivePin != null)
             {
                 MyComputer.Drives.Add(new ComputerDrivesViewModel(localdrive, Mydata)
                 {

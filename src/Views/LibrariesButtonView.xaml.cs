@@ -118,10 +118,10 @@ namespace RetroUIStart.Views
         public void SetGrayTheme()
         {
 
-            Border bg = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvBorder", this);
-            bg.Style = (Style)this.FindResource("sty_BorderTextButtonGray");
-            Border bg1 = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvPinBorder", this);
-            bg1.Style = (Style)this.FindResource("sty_BorderTextButtonGray");
+            Border lvBorder = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvBorder", this);
+            lvBorder.Style = (Style)this.FindResource("sty_BorderTextButtonGray");
+            Border lvPinBorder = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvPinBorder", this);
+            lvPinBorder.Style = (Style)this.FindResource("sty_BorderTextButtonGray");
 
         }
 
@@ -130,10 +130,10 @@ namespace RetroUIStart.Views
         /// </summary>
         public void SetBlueTheme()
         {
-            Border bg = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvBorder", this);
-            bg.Style = (Style)this.FindResource("sty_BorderTextButtonBlue");
-            Border bg1 = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvPinBorder", this);
-            bg1.Style = (Style)this.FindResource("sty_BorderTextButtonBlue");
+            Border lvBorder = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvBorder", this);
+            lvBorder.Style = (Style)this.FindResource("sty_BorderTextButtonBlue");
+            Border lvPinBorder = (System.Windows.Controls.Border)this.LibButton.Template.FindName("lvPinBorder", this);
+            lvPinBorder.Style = (Style)this.FindResource("sty_BorderTextButtonBlue");
 
         }
 

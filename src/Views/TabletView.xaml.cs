@@ -44,11 +44,11 @@ namespace RetroUIStart.Views
             {
                 ObservableCollection<PinnedButtonViewModel> buttons = App.rvm.TabletViewApps.Buttons;
                 ReorderListBox listBox = (ReorderListBox)e.OriginalSource;
-                PinnedButtonViewModel replaceditem = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
-                PinnedButtonViewModel itemtobereplaced = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
-                int replacedindex = buttons.IndexOf(replaceditem);
-                int itemindex = buttons.IndexOf(itemtobereplaced);
-                buttons.Move(replacedindex, itemindex);
+                PinnedButtonViewModel itemMoved = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ItemContainer);
+                PinnedButtonViewModel itemReplaced = (PinnedButtonViewModel)listBox.ItemContainerGenerator.ItemFromContainer(e.ToContainer);
+                int index = buttons.IndexOf(itemMoved);
+                int newIndex = buttons.IndexOf(itemReplaced);
+                buttons.Move(index, newIndex);
                 App.rvm.MoveTVButton();
             }
         }
