@@ -34,7 +34,7 @@ namespace RetroUIStart.Helpers
                     break;
             }
 
-            ImageSource temp = GetIconFn.GetIconDll(fullpath);
+            ImageSource image = GetIconFn.GetIconDll(fullpath);
 
             // Executables, shortcuts and icon files carry their own icons, so they are never
             // cached; files with no extension are not cached either.
@@ -42,10 +42,10 @@ namespace RetroUIStart.Helpers
             {
                 // Add throws on a duplicate key; the ContainsKey check above keeps this from
                 // happening when called from one thread.
-                ImageList.Add(ext, temp);
+                ImageList.Add(ext, image);
             }
 
-            return temp;
+            return image;
         }
     }
 }

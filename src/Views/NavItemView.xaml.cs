@@ -88,12 +88,12 @@ namespace RetroUIStart.Views
         public Color GS3Color => App.rvm.GS3Color;
         public Color GS4Color => App.rvm.GS4Color;
         public Color GS5Color => App.rvm.GS5Color;
-        public Color G0ColorOver => App.rvm.GS0ColorOver;
-        public Color G1ColorOver => App.rvm.GS1ColorOver;
-        public Color G2ColorOver => App.rvm.GS2ColorOver;
-        public Color G3ColorOver => App.rvm.GS3ColorOver;
-        public Color G4ColorOver => App.rvm.GS4ColorOver;
-        public Color G5ColorOver => App.rvm.GS5ColorOver;
+        public Color GS0ColorOver => App.rvm.GS0ColorOver;
+        public Color GS1ColorOver => App.rvm.GS1ColorOver;
+        public Color GS2ColorOver => App.rvm.GS2ColorOver;
+        public Color GS3ColorOver => App.rvm.GS3ColorOver;
+        public Color GS4ColorOver => App.rvm.GS4ColorOver;
+        public Color GS5ColorOver => App.rvm.GS5ColorOver;
 
         public bool IsPinned
         {

@@ -195,7 +195,7 @@ namespace RetroUIStart.Views
                     case "exp_OFL":
                         ((MenuItem)(ctrl)).Header = App.languages.CurrentLanguage["OPENFILELOCATION"];
                         break;
-                    case "exp_Seperator":
+                    case "exp_Separator":
                         // Locked settings hide the separator together with the pin item, so no
                         // dangling separator is left.
                         ctrl.Visibility = App.Settings.IsLocked ? Visibility.Collapsed : Visibility.Visible;
