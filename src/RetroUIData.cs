@@ -579,8 +579,7 @@ namespace RetroUIStart
         {
             // With false the folder is not created, so this throws DirectoryNotFoundException when
             // the data folder does not exist yet.
-            var filepath = GetPath(false); 
-            File.Exists(filepath);
+            GetPath(false);
             return new RetroUIData();
         }
 

@@ -41,8 +41,7 @@ namespace RetroUIStart.Helpers
             // Example: 0xC40078D7 gives bytes D7,78,00,C4, hence alpha C4, red 00, green 78, blue
             // D7.
             Color clr = Color.FromArgb(bytes[3], bytes[2], bytes[1], bytes[0]);
-            SolidColorBrush sb = new SolidColorBrush(clr);
-            return sb;
+            return new SolidColorBrush(clr);
         }
 
         /// <summary>
@@ -54,8 +53,7 @@ namespace RetroUIStart.Helpers
             DwmGetColorizationParameters(ref dp);
             var bytes = BitConverter.GetBytes(dp.ColorizationColor);
             Color clr = Color.FromArgb(255, bytes[2], bytes[1], bytes[0]); // force 255
-            SolidColorBrush sb = new SolidColorBrush(clr);
-            return sb;
+            return new SolidColorBrush(clr);
         }
 
         /// <summary>
